@@ -1,6 +1,6 @@
 using UnityEngine;
 using Util.Singleton;
-using Sounds;
+using Util.Sounds;
 
 /// <summary>
 /// プレイヤーの制御

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// VRのレイが2Dのボタンに当たってトリガーを押した時の処理
+/// </summary>
+public interface IButtonInvokabelDown
+{
+    void HitInvokeDown(RaycastHit2D hit);
+}

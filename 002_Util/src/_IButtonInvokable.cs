@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// VRのレイが3Dのボタンに当たってトリガーを離した時の処理
+/// </summary>
+public interface _IButtonInvokable
+{
+    void HitInvoke3D(RaycastHit hit);
+}
