@@ -440,6 +440,12 @@ namespace UnityEngine
             foreach (var c in go.components.OfType<MonoBehaviour>().ToList()) Call(c, method, value);
         }
 
+        internal static void Guard(Action call)
+        {
+            try { call(); }
+            catch (Exception e) { Log(e); }
+        }
+
         internal static void Log(Exception e)
         {
             Errors.Add(e);

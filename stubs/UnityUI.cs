@@ -15,7 +15,8 @@ namespace UnityEngine.Events
         readonly List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) => calls.Add(call);
         public void RemoveListener(UnityAction call) => calls.Remove(call);
-        public void Invoke() { foreach (var c in calls.ToList()) c(); }
+        /// <summary>Calls each listener; an exception is logged and the next listener still runs.</summary>
+        public void Invoke() { foreach (var c in calls.ToList()) Engine.Guard(() => c()); }
     }
 
     public class UnityEvent<T0>
@@ -23,7 +24,7 @@ namespace UnityEngine.Events
         readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) => calls.Add(call);
         public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
-        public void Invoke(T0 arg) { foreach (var c in calls.ToList()) c(arg); }
+        public void Invoke(T0 arg) { foreach (var c in calls.ToList()) Engine.Guard(() => c(arg)); }
     }
 }
 

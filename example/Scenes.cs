@@ -1,0 +1,363 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+using Util.Guage;
+using Util.Singleton;
+using Util.Sounds;
+using static Example.Build;
+
+namespace Example
+{
+    /// <summary>
+    /// The build settings and the scenes' contents: every scene of SceneController.SceneName by its index, and the objects
+    /// that live through every scene, made once with the first scene.
+    /// </summary>
+    public static class Scenes
+    {
+        /// <summary>Registers the scenes, names the project's layers and loads the Start scene at the next frame.</summary>
+        public static void Boot()
+        {
+            foreach (MenuInfo.Layer layer in Enum.GetValues(typeof(MenuInfo.Layer))) LayerMask.Names[(int)layer] = layer.ToString();
+            foreach (SceneController.SceneName scene in Enum.GetValues(typeof(SceneController.SceneName)))
+            {
+                SceneManager.Register((int)scene, scene.ToString(), () => Load(scene));
+            }
+            SceneManager.LoadScene((int)SceneController.SceneName.Start);
+        }
+
+        static void Load(SceneController.SceneName scene)
+        {
+            if (SingletonMonoBehaviour<AppData>.Instance == null) Persistent();
+            if (scene >= SceneController.SceneName.Stage1 && scene <= SceneController.SceneName.Stage10)
+            {
+                Stage(scene - SceneController.SceneName.Stage1 + 1);
+                return;
+            }
+            Camera();
+            var canvas = Obj(scene + "Canvas", null, typeof(Canvas)).transform;
+            switch (scene)
+            {
+                case SceneController.SceneName.Start: Title(canvas); break;
+                case SceneController.SceneName.StageSelect: StageSelect(canvas); break;
+                case SceneController.SceneName.Player: Play(canvas); break;
+                case SceneController.SceneName.Customize: Customize(canvas); break;
+                case SceneController.SceneName.Shop: Shop(canvas); break;
+                case SceneController.SceneName.Option: Option(canvas); break;
+                case SceneController.SceneName.Help: Help(canvas); break;
+            }
+        }
+
+        static void Camera()
+        {
+            var camera = Obj("Main Camera", null, typeof(Camera));
+            camera.tag = "MainCamera";
+        }
+
+        /// <summary>AppData, the sound, the scene changes, the VR pointer and the menu canvas, kept through every load.</summary>
+        static void Persistent()
+        {
+            var root = Obj("Persistent", null);
+            Object.DontDestroyOnLoad(root);
+            Join(Obj("AppData", root.transform, typeof(AppData)).GetComponent<AppData>());
+            Obj("SoundManager", root.transform, typeof(SoundManager));
+            Obj("SceneController", root.transform, typeof(SceneController));
+            Join(Obj("VRController", root.transform, typeof(VRController)).GetComponent<VRController>());
+
+            var canvas = Obj("MenuCanvas", root.transform, typeof(Canvas));
+            var menu = canvas.AddComponent<MenuInfo>();
+            menu.DontDestroyCanvas = canvas.GetComponent<Canvas>();
+            var panel = Obj("Panel", canvas.transform);
+            menu.Panel = panel;
+            panel.SetActive(false);
+            menu.MoneyText = Label("MoneyText", panel.transform, "");
+            menu.MenuButton = Tap(panel.transform, "MenuButton", () => menu.OnClick((int)MenuInfo.ButtonIndex.Menu)).gameObject;
+            menu.MenuPanel = Obj("MenuPanel", panel.transform);
+            menu.MenuPanel.SetActive(false);
+            var buttons = new[] { MenuInfo.ButtonIndex.StageSelect, MenuInfo.ButtonIndex.Customize, MenuInfo.ButtonIndex.Shop, MenuInfo.ButtonIndex.Option, MenuInfo.ButtonIndex.Help }
+                .Select(b => Tap(menu.MenuPanel.transform, b.ToString(), () => menu.OnClick((int)b))).ToList();
+            menu.MenuText = buttons.Select(b => Label(b.name + "Text", b.transform, b.name)).ToArray();
+            var state = Tap(panel.transform, "ControllerState", () => menu.OnClick((int)MenuInfo.ButtonIndex.Controller));
+            buttons.Add(state);
+            buttons.Add(menu.MenuButton.GetComponent<Button>());
+            menu.ControllerState = state.GetComponent<Image>();
+            menu.ControllerStateParent = state.GetComponent<BoxCollider2D>();
+            menu.ControllerStateText = Label("ControllerStateText", state.transform, "");
+            menu.Collider = buttons.Select(b => (RectTransform)b.transform).ToArray();
+            menu.FadePanel = Add<Image>("FadePanel", canvas.transform);
+            menu.FadePanel.enabled = false;
+            menu.SoldOutImage = Prefab("SoldOutImage", typeof(Image));
+            menu.WaitPanel = Obj("WaitPanel", canvas.transform);
+            menu.WaitPanel.SetActive(false);
+            var battery = Obj("BatteryGaugeObject", panel.transform);
+            Set(menu, "BatteryGaugeObject", battery);
+            Set(menu, "BatteryGauge", Join(battery.AddComponent<LineGauge>(), ("GuageImages", 1)));
+            Join(menu, ("StageMaterial", 3), ("TransStageMaterial", 3));
+        }
+
+        /// <summary>The title: tap anywhere to start, the gyro warning, the terms of service with their links.</summary>
+        static void Title(Transform canvas)
+        {
+            var title = canvas.gameObject.AddComponent<TapStart>();
+            Tap(canvas, "TapStart", title.OnClick);
+            Label("Title", canvas, "Flight");
+            Label("Version", canvas, "Ver ").gameObject.AddComponent<ShowVersion>();
+            title.ErrorPanel = Obj("ErrorPanel", canvas);
+            title.ErrorPanel.SetActive(false);
+            title.errorText = Label("ErrorText", title.ErrorPanel.transform, "");
+            Tap(title.ErrorPanel.transform, "OKButton", title.OnClickOK);
+            var terms = Obj("TermOfServicePanel", canvas);
+            terms.SetActive(false);
+            Set(title, "TermOfServicePanel", terms);
+            Tap(terms.transform, "Agree", title.AgreeService);
+            Tap(terms.transform, "Privacy", () => title.OpenURL(0));
+            Tap(terms.transform, "TermsOfService", () => title.OpenURL(1));
+            Join(title);
+        }
+
+        /// <summary>Stage select: stage, machine, view, support line and VR choices, stage info and its reset, the tutorial.</summary>
+        static void StageSelect(Transform canvas)
+        {
+            var select = canvas.gameObject.AddComponent<SelectHandController>();
+            Set(select, "SelectCanvas", canvas.GetComponent<Canvas>());
+            (string name, int index)[] buttons =
+            {
+                ("StageSelectUpButton", 0), ("StageSelectDownButton", 1), ("PlayerSelectLeftButton", 2), ("PlayerSelectRightButton", 3),
+                ("ViewSelectButtonLeft", 4), ("ViewSelectButtonRight", 5), ("SupportOn", 6), ("SupportOff", 7), ("VROn", 8), ("VROff", 9), ("StartButton", 10)
+            };
+            foreach (var b in buttons)
+            {
+                int index = b.index;
+                var button = Tap(canvas, b.name, () => select.OnClickButton(index));
+                if (index < 4)
+                {
+                    Set(select, b.name, button);
+                    Set(select, b.name.Replace("Button", ""), button.GetComponent<Image>());
+                }
+                else if (index >= 6 && index < 10)
+                {
+                    Set(select, b.name + "BackImage", button.GetComponent<Image>());
+                }
+            }
+            Tap(canvas, "StageInfoReset", select.SetText);
+            var reset = Obj("ResetPanel", canvas);
+            reset.SetActive(false);
+            Set(select, "ResetPanel", reset);
+            Set(select, "ConfirmationText", Label("ConfirmationText", reset.transform, ""));
+            var correction = new[] { Tap(reset.transform, "DeleteButton", select.OnClickReset), Tap(reset.transform, "CancelDeleteButton", select.OnClickCancel) };
+            Set(select, "CorrectionCollider", correction.Select(b => (RectTransform)b.transform).ToArray());
+            Set(select, "IgnoreRay", Obj("IgnoreRay", reset.transform, typeof(BoxCollider2D)).GetComponent<BoxCollider2D>());
+            Set(select, "ControllerErrorPanel", Panel(canvas, "ControllerErrorPanel", "CloseControllerError"));
+            Set(select, "TutorialCanvas", Panel(canvas, "TutorialCanvas", "CloseTutorial"));
+            var models = Obj("ObjectParent", null);
+            models.SetActive(false);
+            Set(select, "ObjectParent", models.transform);
+            Set(select, "PlayerModelImages", Machines());
+            Join(select);
+        }
+
+        /// <summary>The machines' models, one a machine of the data table.</summary>
+        static GameObject[] Machines() => SingletonMonoBehaviour<AppData>.Instance.MachineInfoDatas.Select((m, i) => Prefab("Machine" + i)).ToArray();
+
+        /// <summary>Customize: the released machines, their speed and turn held up or down, the gauges.</summary>
+        static void Customize(Transform canvas)
+        {
+            var custom = canvas.gameObject.AddComponent<CustomizeController>();
+            custom.CustomizeCanvas = canvas.GetComponent<Canvas>();
+            custom.Products = Machines();
+            Tap(canvas, "LeftButton", () => custom.OnClickArrows(0));
+            Tap(canvas, "RightButton", () => custom.OnClickArrows(1));
+            foreach (var up in new[] { true, false })
+            {
+                var speed = Tap(canvas, up ? "SpeedUpButton" : "SpeedDownButton", () => { });
+                Press.On(speed.gameObject, () => custom.OnDownSpeedButton(up), custom.OnUp);
+                Set(custom, speed.name, speed);
+                var turn = Tap(canvas, up ? "TurnUpButton" : "TurnDownButton", () => { });
+                Press.On(turn.gameObject, () => custom.OnDownTurnButton(up), custom.OnUp);
+                Set(custom, turn.name, turn);
+            }
+            Set(custom, "StatusGuage", Gauge(Prefab("StatusGuage", typeof(RectTransform))));
+            Join(custom, ("StatusGuageParent", 2));
+        }
+
+        /// <summary>A gauge of one bar, its image filled by value.</summary>
+        static GameObject Gauge(GameObject go)
+        {
+            if (go.GetComponent<LineGauge>() != null) return go;
+            var gauge = go.AddComponent<LineGauge>();
+            var image = Obj("GaugeImage", go.transform, typeof(Image)).AddComponent<GaugeImage>();
+            image.ValueImage = image.GetComponent<Image>();
+            gauge.GuageImages = new System.Collections.Generic.List<GaugeImage> { Join(image) };
+            Join(gauge);
+            return go;
+        }
+
+        /// <summary>Shop: machines and their speed and turn levels to buy, the error when money is short, the sold-out cover.</summary>
+        static void Shop(Transform canvas)
+        {
+            var shop = canvas.gameObject.AddComponent<ShopController>();
+            shop.ShopCanvas = canvas.GetComponent<Canvas>();
+            shop.Products = Machines();
+            shop.SoldOutImage = Prefab("SoldOutCover", typeof(Image));
+            Tap(canvas, "LeftButton", () => shop.OnClickArrows(0));
+            Tap(canvas, "RightButton", () => shop.OnClickArrows(1));
+            shop.BuyPanel = Obj("BuyPanel", canvas);
+            shop.BuyButton = Tap(shop.BuyPanel.transform, "BuyButton", shop.OnClickBuy);
+            shop.PriceText = Label("PriceText", shop.BuyPanel.transform, "");
+            shop.LevelPanel = Obj("LevelPanel", canvas);
+            shop.SpeedUpButton = Tap(shop.LevelPanel.transform, "SpeedUpButton", shop.OnClickSpeedLevel);
+            shop.TurnUpButton = Tap(shop.LevelPanel.transform, "TurnUpButton", shop.OnClickTurnLevel);
+            shop.ObjectParent = Obj("ObjectParent", canvas).transform;
+            shop.ErrorObject = Obj("ErrorObject", canvas);
+            shop.ErrorObject.SetActive(false);
+            Label("ErrorText", shop.ErrorObject.transform, "Not enough money");
+            Tap(shop.ErrorObject.transform, "ErrorOffButton", () =>
+            {
+                shop.CancelSE();
+                shop.ErrorObject.SetActive(false);
+                shop.ObjectParent.gameObject.SetActive(true);
+            });
+            Join(shop);
+        }
+
+        /// <summary>Options: the replay time, BGM and SE volumes and switches, the help overlay.</summary>
+        static void Option(Transform canvas)
+        {
+            var option = canvas.gameObject.AddComponent<OptionController>();
+            var group = canvas.gameObject.AddComponent<ToggleGroup>();
+            Set(option, "ToggleGroup", group);
+            foreach (var (name, field, time) in new[] { ("FullToggle", "All", MenuInfo.ReplayTime.All), ("ShortToggle", "Short", MenuInfo.ReplayTime.ShortTime), ("NormalToggle", "Long", MenuInfo.ReplayTime.LongTime) })
+            {
+                var go = Obj(name, canvas, typeof(Image), typeof(BoxCollider2D));
+                var toggle = go.AddComponent<Toggle>();
+                var info = go.AddComponent<ToggleInfo>();
+                info.Num = (int)time;
+                info.Image = go.GetComponent<Image>();
+                toggle.group = group;
+                toggle.onValueChanged.AddListener(on => option.ChangeToggle(toggle));
+                Set(option, field + "Toggle", toggle);
+                Set(option, field + "Image", info.Image);
+            }
+            foreach (var kind in new[] { "BGM", "SE" })
+            {
+                var slider = Add<Slider>(kind + "Slider", canvas);
+                slider.gameObject.AddComponent<BoxCollider2D>();
+                slider.onValueChanged.AddListener(v => { if (kind == "BGM") option.ChangeBGMSlider(); else option.ChangeSESlider(); });
+                Set(option, "Volume" + kind, slider);
+                Set(option, kind + "SliderTransform", slider.transform);
+                var button = Tap(canvas, kind + "Button", kind == "BGM" ? option.BGMButton : option.SEButton);
+                Set(option, kind + "Image", button.GetComponent<Image>());
+                Set(option, kind + "Text", Label(kind + "Text", button.transform, ""));
+            }
+            Tap(canvas, "HelpOpen", option.OnClickHelp);
+            var help = Obj("HelpObject", canvas);
+            Tap(help.transform, "HelpClose", option.OnClickOK);
+            help.SetActive(false);
+            Set(option, "HelpObject", help);
+            Join(option);
+        }
+
+        /// <summary>Help: the VR, Tap, Rule and Operation pages, paged by the arrows, and back.</summary>
+        static void Help(Transform canvas)
+        {
+            var help = canvas.gameObject.AddComponent<HelpController>();
+            var pages = Obj("Pages", canvas).AddComponent<TextController>();
+            Set(help, "textController", pages);
+            Set(pages, "helpController", help);
+            var top = Obj("TopPanel", canvas);
+            Set(help, "TopPanel", top);
+            foreach (var (name, index) in new[] { ("VR", 0), ("Tap", 1), ("Rule", 3), ("Operation", 4) }) Tap(top.transform, name, () => help.OnClickChoiceMode(index));
+            var texts = new TMPro.TextMeshProUGUI[5];
+            foreach (var (name, index) in new[] { ("VRPanel", 0), ("TapPanel", 1), ("RulePanel", 3), ("OperationPanel", 4) })
+            {
+                var panel = Obj(name, canvas);
+                texts[index] = Add<TMPro.TextMeshProUGUI>(name + "Text", panel.transform);
+                panel.SetActive(false);
+                Set(help, name, panel);
+            }
+            Set(pages, "TextMeshPro", texts);
+            var arrows = Obj("Arrows", canvas);
+            Tap(arrows.transform, "LeftButton", () => pages.OnClick(false));
+            Tap(arrows.transform, "RightButton", () => pages.OnClick(true));
+            Set(pages, "PageText", Label("PageText", arrows.transform, ""));
+            arrows.SetActive(false);
+            Set(help, "Arrows", arrows);
+            var back = Tap(canvas, "BackButton", () => help.OnClickChoiceMode(2)).gameObject;
+            back.SetActive(false);
+            Set(help, "BackButton", back);
+            Join(pages);
+            Join(help);
+        }
+
+        /// <summary>Play: the machine flying the stage, the countdown, pause, result and failed panels.</summary>
+        static void Play(Transform canvas)
+        {
+            var game = canvas.gameObject.AddComponent<GameController>();
+            Set(game, "PlayerModel", Machines().Select((m, i) => Machine(i)).ToArray());
+            var start = Obj("StartPanel", canvas, typeof(Image));
+            Set(game, "StartPanel", start);
+            Set(game, "CountDownText", Label("CountDownText", start.transform, ""));
+            var pause = Obj("PauseImages", canvas);
+            Set(game, "PauseImages", pause);
+            Set(game, "PauseImage", Tap(pause.transform, "PauseImage", () => game.Pause(false)).gameObject);
+            var resume = Tap(pause.transform, "RestartImage", () => game.Pause(true)).gameObject;
+            resume.SetActive(false);
+            Set(game, "RestartImage", resume);
+            var paused = Obj("PausePanel", canvas);
+            Set(game, "PausePanel", paused);
+            var finish = Obj("FinishGame", canvas);
+            Set(game, "FinishGame", finish);
+            Set(game, "FinishGameButton", Tap(finish.transform, "FinishGameButton", () => game.OnClickSkipFinishAnimation(true)));
+            Set(game, "Star", Enumerable.Range(0, 3).Select(i => Obj("Star" + i, finish.transform, typeof(Image))).ToArray());
+            foreach (var field in new[] { "TimeText", "MoneyText", "ResultText" }) Set(game, field, Label(field, finish.transform, ""));
+            Set(game, "PanelChengeButton", Tap(finish.transform, "HideButton", game.OnClickChangePanelActive).gameObject);
+            Tap(finish.transform, "NextButton", game.NextStage);
+            var failed = Obj("FailedGameObject", canvas);
+            Set(game, "FailedGameObject", failed);
+            Set(game, "FailedGameButton", Tap(failed.transform, "FailedGameButton", () => game.OnClickSkipFinishAnimation(false)));
+            foreach (var field in new[] { "FailedTimeText", "ClearRateText" }) Set(game, field, Label(field, failed.transform, ""));
+            Set(game, "gauge", Gauge(Obj("ProgressGauge", failed.transform)).GetComponent<LineGauge>());
+            foreach (var panel in new[] { paused, finish, failed })
+            {
+                Tap(panel.transform, "RetryButton", game.Retry);
+                Tap(panel.transform, "ResetButton", game.Restart);
+            }
+            foreach (var panel in new[] { pause, paused, finish, failed }) panel.SetActive(false);
+            Join(game);
+        }
+
+        /// <summary>Machine <paramref name="index"/> as it flies: its body with a collider, the support line, the smoke.</summary>
+        static GameObject Machine(int index)
+        {
+            var machine = Prefab("Player" + index, typeof(Animator), typeof(Rigidbody));
+            if (machine.GetComponent<Player>() != null) return machine;
+            var player = machine.AddComponent<Player>();
+            player.PlayerBody = Obj("PlayerBody", machine.transform, typeof(BoxCollider));
+            player.SupportLine = Obj("SupportLine", machine.transform);
+            var line = player.SupportLine.AddComponent<SupportLine>();
+            line.PlayerScript = player;
+            line.Player = machine.transform;
+            Join(line, ("lineRenderer", 4), ("PlayerDistanceLineRenderer", 4));
+            Join(player, ("material", 2));
+            return machine;
+        }
+
+        /// <summary>A hidden panel that its close button hides again.</summary>
+        static GameObject Panel(Transform canvas, string name, string close)
+        {
+            var panel = Obj(name, canvas);
+            Tap(panel.transform, close, () => panel.SetActive(false));
+            panel.SetActive(false);
+            return panel;
+        }
+
+        /// <summary>Stage <paramref name="number"/>: the stage root that the stage select shows in miniature and the play flies through.</summary>
+        static void Stage(int number)
+        {
+            var stage = Obj("Stage" + number, null, typeof(Animator), typeof(StageManager));
+            Join(stage.GetComponent<StageManager>());
+        }
+    }
+}
