@@ -44,7 +44,7 @@ sound             the BGM playing and the sound effects played
 quit              leave";
 
         readonly TextWriter output;
-        string scene;
+        int scene;
         int errors, urls;
 
         public Commands(TextWriter output) { this.output = output; }
@@ -232,11 +232,11 @@ quit              leave";
         /// <summary>What happened since the last command: a new scene, an address opened, a dialog, errors.</summary>
         void Report()
         {
-            var now = SceneManager.GetActiveScene().name;
-            if (now != scene)
+            var now = SceneManager.GetActiveScene();
+            if (now.handle != scene)
             {
-                scene = now;
-                output.WriteLine("[scene " + now + "]");
+                scene = now.handle;
+                output.WriteLine("[scene " + now.name + "]");
                 Texts();
             }
             for (; urls < Application.OpenedURLs.Count; urls++) output.WriteLine("[opened " + Application.OpenedURLs[urls] + "]");

@@ -37,7 +37,8 @@ namespace Example
                 return;
             }
             Camera();
-            var canvas = Obj(scene + "Canvas", null, typeof(Canvas)).transform;
+            Slot = 8;
+            var canvas = Canvas(scene + "Canvas", null);
             switch (scene)
             {
                 case SceneController.SceneName.Start: Title(canvas); break;
@@ -48,6 +49,16 @@ namespace Example
                 case SceneController.SceneName.Option: Option(canvas); break;
                 case SceneController.SceneName.Help: Help(canvas); break;
             }
+        }
+
+        /// <summary>A canvas of the 1334 x 750 layout, placed where the VR view looks at it.</summary>
+        static Transform Canvas(string name, Transform parent)
+        {
+            var canvas = Obj(name, parent, typeof(Canvas)).transform;
+            canvas.position = new Vector3(0, 0, MenuInfo.CanvasPos);
+            canvas.localScale = Vector3.one * MenuInfo.CanvasScale;
+            ((RectTransform)canvas).sizeDelta = new Vector2(MenuInfo.CanvasWidth, MenuInfo.CanvasHeight);
+            return canvas;
         }
 
         static void Camera()
@@ -66,7 +77,8 @@ namespace Example
             Obj("SceneController", root.transform, typeof(SceneController));
             Join(Obj("VRController", root.transform, typeof(VRController)).GetComponent<VRController>());
 
-            var canvas = Obj("MenuCanvas", root.transform, typeof(Canvas));
+            Slot = 0;
+            var canvas = Canvas("MenuCanvas", root.transform).gameObject;
             var menu = canvas.AddComponent<MenuInfo>();
             menu.DontDestroyCanvas = canvas.GetComponent<Canvas>();
             var panel = Obj("Panel", canvas.transform);
@@ -93,7 +105,7 @@ namespace Example
             menu.WaitPanel.SetActive(false);
             var battery = Obj("BatteryGaugeObject", panel.transform);
             Set(menu, "BatteryGaugeObject", battery);
-            Set(menu, "BatteryGauge", Join(battery.AddComponent<LineGauge>(), ("GuageImages", 1)));
+            Set(menu, "BatteryGauge", Gauge(battery).GetComponent<LineGauge>());
             Join(menu, ("StageMaterial", 3), ("TransStageMaterial", 3));
         }
 
@@ -231,6 +243,7 @@ namespace Example
             foreach (var (name, field, time) in new[] { ("FullToggle", "All", MenuInfo.ReplayTime.All), ("ShortToggle", "Short", MenuInfo.ReplayTime.ShortTime), ("NormalToggle", "Long", MenuInfo.ReplayTime.LongTime) })
             {
                 var go = Obj(name, canvas, typeof(Image), typeof(BoxCollider2D));
+                Place(go);
                 var toggle = go.AddComponent<Toggle>();
                 var info = go.AddComponent<ToggleInfo>();
                 info.Num = (int)time;
@@ -244,6 +257,7 @@ namespace Example
             {
                 var slider = Add<Slider>(kind + "Slider", canvas);
                 slider.gameObject.AddComponent<BoxCollider2D>();
+                Place(slider.gameObject);
                 slider.onValueChanged.AddListener(v => { if (kind == "BGM") option.ChangeBGMSlider(); else option.ChangeSESlider(); });
                 Set(option, "Volume" + kind, slider);
                 Set(option, kind + "SliderTransform", slider.transform);
