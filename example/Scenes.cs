@@ -115,6 +115,8 @@ namespace Example
             var title = canvas.gameObject.AddComponent<TapStart>();
             Tap(canvas, "TapStart", title.OnClick);
             Label("Title", canvas, "Flight");
+            var tap = Add<Text>("TapText", canvas.Find("TapStart")).gameObject.AddComponent<LocalizeText>();
+            Set(tap, "Texts", new System.Collections.Generic.List<string> { "画面をタップしてスタート", "Tap the screen to start", "点击屏幕开始" });
             Label("Version", canvas, "Ver ").gameObject.AddComponent<ShowVersion>();
             title.ErrorPanel = Obj("ErrorPanel", canvas);
             title.ErrorPanel.SetActive(false);

@@ -99,7 +99,9 @@ namespace UnityEngine
 
     public static class Application
     {
-        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.Japanese;
+        /// <summary>The language of the machine's user interface, as the device reports its own.</summary>
+        public static SystemLanguage systemLanguage { get; set; } =
+            Enum.TryParse(new CultureInfo(CultureInfo.CurrentUICulture.TwoLetterISOLanguageName).EnglishName, out SystemLanguage language) ? language : SystemLanguage.Unknown;
         public static string version { get; set; } = "1.0";
         public static string persistentDataPath { get; set; } = Environment.GetEnvironmentVariable("GAME_DATA_PATH")
             ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "FlightGame");
