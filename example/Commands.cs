@@ -91,9 +91,9 @@ quit              leave";
                     break;
                 case "hold":
                     var press = Named(a[0]).GetComponent<Press>() ?? throw new ArgumentException(a[0] + " does nothing while held");
-                    press.Down();
+                    press.Down.Invoke();
                     Host.Seconds(a.Length > 1 ? F(a[1]) : 0.1f);
-                    press.Up();
+                    press.Up.Invoke();
                     Host.Frame();
                     break;
                 case "press": Pointer(true, new Vector3(F(a[0]), F(a[1])), TouchPhase.Began); break;
