@@ -293,6 +293,7 @@ namespace Example
                 panel.SetActive(false);
                 Set(help, name, panel);
             }
+            texts[2] = Add<TMPro.TextMeshProUGUI>("BackText", pages.transform);
             Set(pages, "TextMeshPro", texts);
             var arrows = Obj("Arrows", canvas);
             Tap(arrows.transform, "LeftButton", () => pages.OnClick(false));
