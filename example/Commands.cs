@@ -72,6 +72,8 @@ quit              leave";
                 }
                 Report();
             }
+            // Unity writes the settings to the device when the program ends.
+            PlayerPrefs.Save();
             if (Application.IsQuitRequested) output.WriteLine("The game quit.");
         }
 

@@ -17,6 +17,7 @@ public class AppDataTests
     [Fact]
     public void LoadsTheShippedTablesThroughCSVUtil()
     {
+        Host.Reset();
         var appData = new GameObject("AppData").AddComponent<AppData>();
         appData.LoadMachineInfoData();
         appData.LoadLevelData();

@@ -1,5 +1,3 @@
-using System.IO;
-using Example;
 using UnityEngine;
 using Xunit;
 
@@ -10,16 +8,10 @@ public class StartTests
     [Fact]
     public void ANewPlayerTapsThroughTheTitleIntoStageSelect()
     {
-        Host.Reset();
-        Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
-        RuntimePermissionHelper.Granted.Clear();
-        var output = new StringWriter();
+        var output = new Phone().Start("tap TapStart\npermission allow\ntap Agree\nwait 1\n");
 
-        new Commands(output).Run(new StringReader("tap TapStart\npermission allow\ntap Agree\nwait 1\n"));
-
-        Assert.Contains("[scene StageSelect]", output.ToString());
-        Assert.Contains("StageText: Stage 1", output.ToString());
+        Assert.Contains("[scene StageSelect]", output);
+        Assert.Contains("StageText: Stage 1", output);
         Assert.Empty(Host.Errors);
-        Host.Reset();
     }
 }
