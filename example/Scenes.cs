@@ -121,8 +121,7 @@ namespace Example
             title.ErrorPanel = Obj("ErrorPanel", canvas);
             title.ErrorPanel.SetActive(false);
             title.errorText = Label("ErrorText", title.ErrorPanel.transform, "");
-            Tap(title.ErrorPanel.transform, "OKButton", () => title.ErrorPanel.SetActive(false));
-            Tap(title.ErrorPanel.transform, "OKButton", title.OnClickOK);
+            Tap(title.ErrorPanel.transform, "OKButton", () => { title.ErrorPanel.SetActive(false); title.OnClickOK(); });
             var terms = Obj("TermOfServicePanel", canvas);
             terms.SetActive(false);
             Set(title, "TermOfServicePanel", terms);
