@@ -12,6 +12,9 @@ public class Phone
     public SystemLanguage Language { get; set; } = SystemLanguage.English;
     public bool Gyro { get; set; } = true;
 
+    /// <summary>The commands that take a returning player from the title into stage select.</summary>
+    public const string ToStageSelect = "tap TapStart\npermission allow\nwait 1\n";
+
     /// <summary>The phone's save folder is in use from here on, so a test can write a SaveData before the first start.</summary>
     public Phone()
     {

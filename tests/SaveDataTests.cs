@@ -14,9 +14,9 @@ public class SaveDataTests
         var phone = new Phone();
         new SaveData { IsFirstPlay = false, StageReleaseInfo = Flags("1100000000"), PlayerModelRelease = Flags("110") };
         PlayerPrefs.Save();
-        phone.Start("tap TapStart\npermission allow\nwait 1\ntap StageSelectUpButton\ntap PlayerSelectRightButton\ntap ViewSelectButtonRight\ntap SupportOff\nquit\n");
+        phone.Start(Phone.ToStageSelect + "tap StageSelectUpButton\ntap PlayerSelectRightButton\ntap ViewSelectButtonRight\ntap SupportOff\nquit\n");
 
-        var output = phone.Start("tap TapStart\npermission allow\nwait 1\nsave\n");
+        var output = phone.Start(Phone.ToStageSelect + "save\n");
 
         Assert.Contains("StageText: Stage 2", output);
         Assert.Contains("ViewText: TPP", output);
@@ -72,7 +72,7 @@ public class SaveDataTests
         };
         PlayerPrefs.Save();
 
-        var output = phone.Start("tap TapStart\npermission allow\nwait 1\ntap StageInfoReset\ntexts\ntap CancelDeleteButton\ntexts\n"
+        var output = phone.Start(Phone.ToStageSelect + "tap StageInfoReset\ntexts\ntap CancelDeleteButton\ntexts\n"
             + "tap StageInfoReset\ntap DeleteButton\ntexts\n");
         PlayerPrefs.Reload();
 

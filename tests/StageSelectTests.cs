@@ -21,12 +21,10 @@ public class StageSelectTests
         return phone;
     }
 
-    private const string ToStageSelect = "tap TapStart\npermission allow\nwait 1\n";
-
     [Fact]
     public void ThePlayerChoosesTheNextUnlockedStageAndStartsIt()
     {
-        var output = Unlocked(1, 2).Start(ToStageSelect + "tap StageSelectUpButton\ntap StartButton\nwait 1\nscene\n");
+        var output = Unlocked(1, 2).Start(Phone.ToStageSelect + "tap StageSelectUpButton\ntap StartButton\nwait 1\nscene\n");
 
         Assert.Contains("scene Player (loaded: DontDestroyOnLoad, Player, Stage2)", output);
         Assert.Equal(2, new SaveData().NowStage);
@@ -36,7 +34,7 @@ public class StageSelectTests
     [Fact]
     public void StageArrowsWrapAmongTheUnlockedStagesOnly()
     {
-        var output = Unlocked(4, 1, 2).Start(ToStageSelect
+        var output = Unlocked(4, 1, 2).Start(Phone.ToStageSelect
             + "tap StageSelectUpButton\ntexts\ntap StageSelectUpButton\ntexts\ntap StageSelectDownButton\ntexts\ntap StageSelectDownButton\ntexts\n");
 
         Assert.Equal(new[] { "4", "1", "2", "1", "4" }, Regex.Matches(output, "StageText: Stage (\\d+)").Select(m => m.Groups[1].Value));
@@ -45,7 +43,7 @@ public class StageSelectTests
     [Fact]
     public void WithOneStageTheArrowsDoNotRespondAndModelsWrapAmongTheReleasedOnes()
     {
-        var output = Unlocked(1).Start(ToStageSelect + "tap StageSelectUpButton\ntap PlayerSelectRightButton\nsave\ntap PlayerSelectRightButton\nsave\n");
+        var output = Unlocked(1).Start(Phone.ToStageSelect + "tap StageSelectUpButton\ntap PlayerSelectRightButton\nsave\ntap PlayerSelectRightButton\nsave\n");
 
         Assert.Contains("StageSelectUpButton does not respond", output);
         Assert.Equal(new[] { "2", "0" }, Regex.Matches(output, "PlayerModel: (\\d+)").Select(m => m.Groups[1].Value));
@@ -54,7 +52,7 @@ public class StageSelectTests
     [Fact]
     public void VRIsRefusedUntilAControllerIsConnected()
     {
-        var output = Unlocked(1).Start(ToStageSelect + "tap VROn\nshow ControllerErrorPanel\ntap CloseControllerError\n"
+        var output = Unlocked(1).Start(Phone.ToStageSelect + "tap VROn\nshow ControllerErrorPanel\ntap CloseControllerError\n"
             + "controller on\ntap ControllerState\ntap VROn\nwait 1\n");
 
         Assert.Contains("ControllerErrorPanel shown", output);
