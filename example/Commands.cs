@@ -212,6 +212,7 @@ quit              leave";
                     case Button b: output.WriteLine("  button" + (b.interactable ? "" : ", not interactable")); break;
                     case Toggle t: output.WriteLine("  toggle " + (t.isOn ? "on" : "off")); break;
                     case Slider s: output.WriteLine("  slider " + s.value); break;
+                    case LineRenderer l: output.WriteLine("  line " + l.GetPosition(0) + " to " + l.GetPosition(l.positionCount - 1) + ", color " + l.startColor); break;
                     case Transform _: break;
                     default: output.WriteLine("  " + c.GetType().Name); break;
                 }

@@ -201,8 +201,9 @@ namespace Example
         {
             if (go.GetComponent<LineGauge>() != null) return go;
             var gauge = go.AddComponent<LineGauge>();
-            var image = Obj("GaugeImage", go.transform, typeof(Image)).AddComponent<GaugeImage>();
+            var image = Obj(go.name + "Image", go.transform, typeof(Image)).AddComponent<GaugeImage>();
             image.ValueImage = image.GetComponent<Image>();
+            ((RectTransform)image.transform).sizeDelta = new Vector2(200, 20);
             gauge.GuageImages = new System.Collections.Generic.List<GaugeImage> { Join(image) };
             Join(gauge);
             return go;
@@ -308,11 +309,35 @@ namespace Example
             Join(help);
         }
 
-        /// <summary>Play: the machine flying the stage, the countdown, pause, result and failed panels.</summary>
+        /// <summary>Play: the machine flying the stage, its view and steering arrow, the countdown, pause, result and failed panels.</summary>
         static void Play(Transform canvas)
         {
             var game = canvas.gameObject.AddComponent<GameController>();
-            Set(game, "PlayerModel", Machines().Select((m, i) => Machine(i)).ToArray());
+            // The camera rides on CameraParent, which the machine and the replay move; the machine steers to the arrow
+            // Pointer. The machines' templates stay in the scene, so that their copies keep both.
+            var view = Obj("CameraParent", null).transform;
+            UnityEngine.Camera.main.transform.SetParent(view, false);
+            canvas.GetComponent<Canvas>().worldCamera = UnityEngine.Camera.main;
+            var pointer = Obj("Pointer", null);
+            pointer.transform.position = new Vector3(0, 0, 20);
+            Set(game, "Pointer", pointer);
+            Set(game, "CameraParent", view);
+            var hand = Obj("HandController", null).AddComponent<HandController>();
+            Set(hand, "Pointer", pointer.transform);
+            Join(hand);
+            game.SupportLinePointParent = Obj("SupportLinePointParent", null).transform;
+            game.SupportLinePoint = Obj("SupportLinePoint", game.SupportLinePointParent).transform;
+            game.SupportLinePoint.localPosition = new Vector3(0, 0, 20);
+            game.TrajectoryLine = Add<LineRenderer>("TrajectoryLine", null);
+            // The failed gauge measures the progress rays' hits against the x scale of Goal: their length.
+            var goal = Obj("GoalDistance", null).transform;
+            goal.localScale = new Vector3(30, 1, 1);
+            Set(game, "Goal", goal);
+            var models = Obj("PlayerModels", null);
+            models.SetActive(false);
+            var machines = SingletonMonoBehaviour<AppData>.Instance.MachineInfoDatas;
+            Set(game, "PlayerModel", machines.Select((m, i) => Machine(i, models.transform, pointer.transform, view.gameObject)).ToArray());
+            Set(game, "_materialList", machines.Select((m, i) => new MaterialList { List = Enumerable.Range(0, m.MaterialNum).Select(k => new Material("Machine" + i + "Replay" + k)).ToList() }).ToList());
             var start = Obj("StartPanel", canvas, typeof(Image));
             Set(game, "StartPanel", start);
             Set(game, "CountDownText", Label("CountDownText", start.transform, ""));
@@ -324,16 +349,13 @@ namespace Example
             Set(game, "RestartImage", resume);
             var paused = Obj("PausePanel", canvas);
             Set(game, "PausePanel", paused);
-            var finish = Obj("FinishGame", canvas);
-            Set(game, "FinishGame", finish);
-            Set(game, "FinishGameButton", Tap(finish.transform, "FinishGameButton", () => game.OnClickSkipFinishAnimation(true)));
-            Set(game, "Star", Enumerable.Range(0, 3).Select(i => Obj("Star" + i, finish.transform, typeof(Image))).ToArray());
-            foreach (var field in new[] { "TimeText", "MoneyText", "ResultText" }) Set(game, field, Label(field, finish.transform, ""));
-            Set(game, "PanelChengeButton", Tap(finish.transform, "HideButton", game.OnClickChangePanelActive).gameObject);
+            var finish = Result(game, canvas, "FinishGame", "FinishAnim", true);
+            var stars = Enumerable.Range(0, 3).Select(i => Obj("Star" + i, finish.transform, typeof(Image))).ToArray();
+            Set(game, "Star", stars);
+            foreach (var field in new[] { "TimeText", "SupportText" }) Set(game, field, Label(field, finish.transform, ""));
+            Set(game, "MoneyText", Label("GetMoneyText", finish.transform, ""));
             Tap(finish.transform, "NextButton", game.NextStage);
-            var failed = Obj("FailedGameObject", canvas);
-            Set(game, "FailedGameObject", failed);
-            Set(game, "FailedGameButton", Tap(failed.transform, "FailedGameButton", () => game.OnClickSkipFinishAnimation(false)));
+            var failed = Result(game, canvas, "FailedGameObject", "FailedAnim", false);
             foreach (var field in new[] { "FailedTimeText", "ClearRateText" }) Set(game, field, Label(field, failed.transform, ""));
             Set(game, "gauge", Gauge(Obj("ProgressGauge", failed.transform)).GetComponent<LineGauge>());
             foreach (var panel in new[] { paused, finish, failed })
@@ -341,21 +363,58 @@ namespace Example
                 Tap(panel.transform, "RetryButton", game.Retry);
                 Tap(panel.transform, "ResetButton", game.Restart);
             }
-            foreach (var panel in new[] { pause, paused, finish, failed }) panel.SetActive(false);
+            var hide = Tap(canvas, "HideButton", game.OnClickChangePanelActive).gameObject;
+            Set(game, "PanelChengeButton", hide);
+            Set(game, "ResultText", Label("ResultText", hide.transform, "Hide"));
+            var replay = Obj("ReplayTimeObject", canvas);
+            Set(game, "ReplayTimeObject", replay);
+            Set(game, "ReplayTimeText", Label("ReplayTimeText", replay.transform, ""));
+            var badge = Label("ReplayImage", canvas, "Replay").gameObject;
+            Set(game, "ReplayImageObject", badge);
+            foreach (var panel in stars.Append(pause).Append(paused).Append(finish).Append(failed).Append(hide).Append(replay).Append(badge)) panel.SetActive(false);
             Join(game);
         }
 
-        /// <summary>Machine <paramref name="index"/> as it flies: its body with a collider, the support line, the smoke.</summary>
-        static GameObject Machine(int index)
+        /// <summary>
+        /// The result panel <paramref name="name"/> of a clear or a crash: its animation, which the game starts, and the
+        /// button that skips it.
+        /// </summary>
+        static GameObject Result(GameController game, Transform canvas, string name, string animation, bool clear)
         {
-            var machine = Prefab("Player" + index, typeof(Animator), typeof(Rigidbody));
-            if (machine.GetComponent<Player>() != null) return machine;
+            var panel = Obj(name, canvas);
+            Set(game, name, panel);
+            var anim = panel.AddComponent<Animator>();
+            anim.length = 2;
+            anim.enabled = false;
+            Set(game, animation, anim);
+            Set(game, name.Replace("Object", "") + "Button", Tap(panel.transform, name.Replace("Object", "") + "Button", () => game.OnClickSkipFinishAnimation(clear)));
+            return panel;
+        }
+
+        /// <summary>
+        /// Machine <paramref name="index"/> as it flies, under <paramref name="parent"/>: its body with a collider, the support
+        /// line, the smoke. Its rigidbody floats and its drag holds it at a tenth of its speed over 5 a second.
+        /// </summary>
+        static GameObject Machine(int index, Transform parent, Transform pointer, GameObject view)
+        {
+            var machine = Obj("Player" + index, parent, typeof(Animator), typeof(Rigidbody));
+            machine.layer = (int)GameController.Layer.Player;
+            machine.GetComponent<Animator>().enabled = false;
+            var body = machine.GetComponent<Rigidbody>();
+            body.useGravity = false;
+            body.drag = 5;
             var player = machine.AddComponent<Player>();
-            player.PlayerBody = Obj("PlayerBody", machine.transform, typeof(BoxCollider));
+            player.Pointer = pointer;
+            player.CameraParent = view;
+            player.PlayerBody = Obj("PlayerBody", machine.transform, typeof(BoxCollider), typeof(MeshRenderer));
+            player.PlayerBody.GetComponent<BoxCollider>().size = Vector3.one * 0.1f;
+            player.PlayerBody.GetComponent<MeshRenderer>().materials = new[] { new Material("Machine" + index) };
+            Set(player, "Mesh", player.PlayerBody.GetComponent<MeshRenderer>());
             player.SupportLine = Obj("SupportLine", machine.transform);
             var line = player.SupportLine.AddComponent<SupportLine>();
             line.PlayerScript = player;
             line.Player = machine.transform;
+            Set(line, "LineDistance", 30f);
             Join(line, ("lineRenderer", 4), ("PlayerDistanceLineRenderer", 4));
             Join(player, ("material", 2));
             return machine;
@@ -370,11 +429,73 @@ namespace Example
             return panel;
         }
 
-        /// <summary>Stage <paramref name="number"/>: the stage root that the stage select shows in miniature and the play flies through.</summary>
+        /// <summary>GimmickController's movements of each stage's gimmicks, by stage.</summary>
+        static readonly int[][] Gimmicks = { new int[0], new int[0], new[] { 0 }, new[] { 1 }, new[] { 2 }, new[] { 5 }, new[] { 0 }, new[] { 6 }, new[] { 1 }, new[] { 3, 4 } };
+
+        /// <summary>
+        /// Stage <paramref name="number"/>: the stage root that the stage select shows in miniature and the play flies
+        /// through, blank boxes for its art. The course starts where the stage's player data puts the machine and is
+        /// 16 + 2 x number long: an odd stage runs straight ahead between two walls, an even one 45 degrees to the right
+        /// past a wall ahead, so that the machine is steered there. Three checkpoints part it evenly up to the goal, a
+        /// wall behind the goal is what the progress rays measure, and the gimmicks move beside the course.
+        /// </summary>
         static void Stage(int number)
         {
             var stage = Obj("Stage" + number, null, typeof(Animator), typeof(StageManager));
-            Join(stage.GetComponent<StageManager>());
+            var data = SingletonMonoBehaviour<AppData>.Instance.PlayerPosDatas[number - 1];
+            var start = new Vector3(data.xPos, data.yPos, data.zPos);
+            float length = 16 + 2 * number;
+            var way = number % 2 == 1 ? Vector3.forward : new Vector3(1, 0, 1).normalized;
+            var course = new CheckPointInfo();
+            for (int i = 0; i < 3; i++)
+            {
+                var panel = Box("CheckPanel" + i, stage.transform, MenuInfo.Layer.CheckPanel, start + way * length * (i + 1) / 4, new Vector3(8, 8, 0.2f));
+                panel.AddComponent<CheckPanelInfo>().index = i;
+                course.CheckPoint.Add(panel.transform);
+            }
+            course.CheckPoint.Add(Box("Goal", stage.transform, MenuInfo.Layer.GameClear, start + way * length, new Vector3(4, 6, 4)).transform);
+            Box("GoalWall", stage.transform, MenuInfo.Layer.CheckDistance, start + way * (length + 2), new Vector3(2 * length, 12, 1)).GetComponent<BoxCollider>().isTrigger = false;
+            stage.AddComponent<CheckLength>().CourseList.Add(course);
+            if (number % 2 == 1)
+            {
+                Wall("LeftWall", stage.transform, start + new Vector3(-4, 0, length / 2), new Vector3(0.5f, 8, length + 4), true);
+                Wall("RightWall", stage.transform, start + new Vector3(4, 0, length / 2), new Vector3(0.5f, 8, length + 4), true);
+            }
+            else
+            {
+                Wall("FrontWall", stage.transform, start + new Vector3(-1.5f, 0, 8), new Vector3(9, 8, 0.5f), true);
+            }
+            var manager = stage.GetComponent<StageManager>();
+            manager.ObjectParent = Obj("Gimmicks", stage.transform);
+            manager.isMoveGimmick = Gimmicks[number - 1].Length > 0;
+            for (int i = 0; i < Gimmicks[number - 1].Length; i++)
+            {
+                var gimmick = Wall("Gimmick" + i, manager.ObjectParent.transform, start + new Vector3(-8 - 3 * i, 0, length / 2), Vector3.one, false).AddComponent<GimmickController>();
+                Set(gimmick, "Index", Gimmicks[number - 1][i]);
+                Set(gimmick, "Time", 2.0);
+            }
+            Join(manager);
+        }
+
+        /// <summary>A blank box of the stage's art on <paramref name="layer"/>, a trigger of its size.</summary>
+        static GameObject Box(string name, Transform stage, MenuInfo.Layer layer, Vector3 position, Vector3 size)
+        {
+            var box = Obj(name, stage, typeof(BoxCollider));
+            box.layer = (int)layer;
+            box.transform.localPosition = position;
+            var collider = box.GetComponent<BoxCollider>();
+            collider.size = size;
+            collider.isTrigger = true;
+            return box;
+        }
+
+        /// <summary>A box that ends the flight, coloured from the stage's materials: white, or one picked at random.</summary>
+        static GameObject Wall(string name, Transform stage, Vector3 position, Vector3 size, bool white)
+        {
+            var wall = Box(name, stage, MenuInfo.Layer.GameOver, position, size);
+            wall.AddComponent<MeshRenderer>().materials = new[] { new Material(name) };
+            wall.AddComponent<ChangeColor>().isWhite = white;
+            return wall;
         }
     }
 }

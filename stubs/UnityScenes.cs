@@ -81,13 +81,11 @@ namespace UnityEngine.SceneManagement
             loaded.Add(scene);
             Engine.Loading++;
             loadingHandle = scene.handle;
+            // A scene loaded alone is the active one already when its objects awake, so what they make goes into it.
+            if (mode == LoadSceneMode.Single) ActiveHandle = scene.handle;
             try { build[index].build(); }
             finally { loadingHandle = 0; Engine.EndLoading(); }
-            if (mode == LoadSceneMode.Single)
-            {
-                ActiveHandle = scene.handle;
-                activeSceneChanged?.Invoke(previous, scene);
-            }
+            if (mode == LoadSceneMode.Single) activeSceneChanged?.Invoke(previous, scene);
         }
 
         static void Unload(Scene scene)
