@@ -1,0 +1,183 @@
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+public class PlayTests
+{
+    /// <summary>From the title into the chosen stage, up to the end of its countdown.</summary>
+    private const string ToFlight = Phone.ToStageSelect + "tap StartButton\nwait 3.6\n";
+
+    /// <summary>Steers the machine 45 degrees to the right, as an even stage's course turns.</summary>
+    private const string SteerRight = "press 1334 375\nrelease\n";
+
+    /// <summary>A returning player's phone at <paramref name="stage"/>, the stages up to it unlocked, machine 0 at this speed.</summary>
+    private static Phone AtStage(int stage, float speed = 100, bool supportLine = true, int replayTime = 0)
+    {
+        var phone = new Phone();
+        new SaveData
+        {
+            IsFirstPlay = false,
+            NowStage = stage,
+            StageReleaseInfo = Enumerable.Range(1, 10).Select(s => s <= stage).ToList(),
+            MachineAbility = new List<List<float>> { new List<float> { 100, 3, speed, 3 }, new List<float> { 0, 0, 0, 0 }, new List<float> { 0, 0, 0, 0 } },
+            IsSupportLine = supportLine,
+            ReplayTime = replayTime,
+        };
+        PlayerPrefs.Save();
+        return phone;
+    }
+
+    private static int Stars(string output) => Regex.Matches(output, "Star\\d shown").Count;
+
+    private static IEnumerable<float> Z(string output, string name) =>
+        Regex.Matches(output, Regex.Escape(name) + " shown at \\([-\\d.]+, [-\\d.]+, ([-\\d.]+)\\)").Select(m => float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture));
+
+    [Fact]
+    public void APlayerFliesStageOneToTheGoalAndGoesOnToStageTwo()
+    {
+        var output = AtStage(1).Start(ToFlight + "wait 10\ntexts\nsound\nshow Star0\nshow Star1\nshow Star2\ntap NextButton\nwait 1\nscene\n");
+
+        Assert.Contains("played: Select, Select, Count, Count, Count, Go, Clear", output);
+        Assert.Contains("TimeText: 0:9", output);
+        Assert.Contains("GetMoneyText: 300", output);
+        Assert.Equal(3, Stars(output));
+        Assert.Contains("scene Player (loaded: DontDestroyOnLoad, Player, Stage2)", output);
+        var save = new SaveData();
+        Assert.Equal((300, 1, 1, true, true, 2), (save.Money, save.PlayNum[0], save.ClearNum[0], save.ClearInfo[0], save.StageReleaseInfo[1], save.NowStage));
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void EveryStageLeadsToItsGoalStraightOrSteered()
+    {
+        var commands = Phone.ToStageSelect + "tap StartButton\n";
+        for (int stage = 1; stage <= 10; stage++) commands += "wait 3.6\n" + (stage % 2 == 0 ? SteerRight : "") + "wait 20\n" + (stage < 10 ? "tap NextButton\n" : "");
+
+        AtStage(1).Start(commands);
+
+        Assert.All(new SaveData().ClearInfo, Assert.True);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Theory]
+    [InlineData(100, true, 3, 300)]
+    [InlineData(35, true, 2, 200)]
+    [InlineData(20, true, 1, 100)]
+    [InlineData(100, false, 3, 450)]
+    public void StarsAndMoneyGoByTheClearTimeAndWithoutTheSupportLineMoneyIsHalfAsMuchAgain(float speed, bool supportLine, int stars, int money)
+    {
+        var output = AtStage(1, speed, supportLine).Start(ToFlight + "wait 47\nshow Star0\nshow Star1\nshow Star2\n");
+
+        Assert.Equal(stars, Stars(output));
+        Assert.Equal(money, new SaveData().Money);
+    }
+
+    [Fact]
+    public void ACrashCountsThePlayPaysNothingAndShowsHowFarTheRaysFindTheGoal()
+    {
+        var output = AtStage(2).Start(ToFlight + "wait 8\ntexts\nsound\nshow ProgressGaugeImage\n");
+
+        Assert.EndsWith("Go, Break", output.Split('\n').First(l => l.StartsWith("BGM")));
+        Assert.Contains("ClearRateText: 0/1(0%)", output);
+        Assert.DoesNotContain("GetMoneyText", output);
+        // The goal's wall is 7.4 ahead of the crash, against rays 30 long: 75% of the way.
+        Assert.InRange(float.Parse(Regex.Match(output, "fill ([\\d.]+)").Groups[1].Value, CultureInfo.InvariantCulture), 0.74f, 0.78f);
+        var save = new SaveData();
+        Assert.Equal((0, 1, 0, false), (save.Money, save.PlayNum[1], save.ClearNum[1], save.StageReleaseInfo[2]));
+    }
+
+    [Fact]
+    public void ACrashAfterACheckpointShowsTheShareOfTheCourseFlown()
+    {
+        var output = AtStage(1).Start(ToFlight + "wait 3\nshow CheckPanel0\n" + SteerRight + "wait 4\ntap FailedGameButton\nwait 2\nshow ProgressGaugeImage\n");
+
+        Assert.Contains("? nothing named CheckPanel0", output);
+        // Past the second checkpoint, half of the 18 long course, and 3.7 from it: (18 - (9 - 3.7)) / 18 = 70%.
+        Assert.InRange(float.Parse(Regex.Match(output, "fill ([\\d.]+)").Groups[1].Value, CultureInfo.InvariantCulture), 0.68f, 0.73f);
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void OnlyTheFirstClearUnlocksTheNextStageAsNew(bool cleared)
+    {
+        var phone = AtStage(cleared ? 2 : 1);
+        new SaveData { NowStage = 1, ClearInfo = Enumerable.Range(0, 10).Select(s => s == 0 && cleared).ToList(), ClearNum = Enumerable.Range(0, 10).Select(s => s == 0 && cleared ? 1 : 0).ToList() };
+        PlayerPrefs.Save();
+
+        phone.Start(ToFlight + "wait 10\n");
+
+        var save = new SaveData();
+        Assert.Equal((cleared ? 2 : 1, true, !cleared), (save.ClearNum[0], save.StageReleaseInfo[1], save.NewStageInfo[1]));
+    }
+
+    [Fact]
+    public void ClearingTheLastStageUnlocksNothingFurther()
+    {
+        AtStage(10).Start(ToFlight + SteerRight + "wait 20\n");
+
+        Assert.True(new SaveData().ClearInfo[9]);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Theory]
+    [InlineData(0, 0, 0.1f)]
+    [InlineData(3, 25, 29)]
+    [InlineData(10, 12, 17)]
+    public void TheReplayStartsTheChosenTimeBeforeTheEnd(int replayTime, float from, float to)
+    {
+        var output = AtStage(9, replayTime: replayTime).Start(ToFlight + "wait 24\nshow Player0(Clone)\n");
+
+        Assert.InRange(Z(output, "Player0(Clone)").Single(), from, to);
+    }
+
+    [Fact]
+    public void PauseHoldsTheMachineAndTheGimmicksUntilResumed()
+    {
+        var output = AtStage(3).Start(ToFlight + "wait 1\ntap PauseImage\nsound\nshow Player0(Clone)\nshow Gimmick0\nwait 2\nshow Player0(Clone)\nshow Gimmick0\n"
+            + "tap RestartImage\nwait 1\nshow Player0(Clone)\ntap PauseImage\ntap ResetButton\nwait 1\n");
+
+        Assert.Contains("BGM Game (paused)", output);
+        var machine = Z(output, "Player0(Clone)").ToList();
+        Assert.Equal(machine[0], machine[1]);
+        Assert.True(machine[2] > machine[1] + 1);
+        Assert.Single(Z(output, "Gimmick0").Distinct());
+        Assert.Contains("[scene StageSelect]", output);
+    }
+
+    [Fact]
+    public void TheSupportLineTurnsGreenYellowRedAsTheWallAheadComesNear()
+    {
+        var output = AtStage(2).Start(ToFlight + "wait 2.4\nshow lineRenderer0\nwait 0.5\nshow lineRenderer0\nwait 0.5\nshow lineRenderer0\nwait 0.5\nshow lineRenderer0\n");
+
+        Assert.Equal(new[] { "0.000, 0.000, 0.000", "0.000, 1.000, 0.000", "1.000, 0.922, 0.016", "1.000, 0.000, 0.000" },
+            Regex.Matches(output, "color RGBA\\((.*), 1.000\\)").Select(m => m.Groups[1].Value));
+    }
+
+    [Fact]
+    public void TheFailedResultCanBeSkippedHiddenAndShownAndTheReplayCameraSwiped()
+    {
+        var output = AtStage(2).Start(ToFlight + "wait 4.5\ntap FailedGameButton\nwait 0.5\nshow ProgressGaugeImage\ntap HideButton\nshow FailedGameObject\nshow ResultText\n"
+            + "wait 6\ntexts\nshow CameraParent\npress 600 300\ndrag 620 300\ndrag 640 300\ndrag 660 300\ndrag 680 300\nrelease\nshow CameraParent\ntap HideButton\nshow FailedGameObject\nshow ResultText\n");
+
+        Assert.True(float.Parse(Regex.Match(output, "fill ([\\d.]+)").Groups[1].Value, CultureInfo.InvariantCulture) > 0);
+        Assert.Contains("? nothing named FailedGameObject", output);
+        Assert.Contains("text: Show", output);
+        Assert.Contains("ReplayTimeText", output);
+        var camera = Regex.Matches(output, "CameraParent shown at \\(([-\\d.]+),").Select(m => float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture)).ToList();
+        Assert.True(camera[1] > camera[0]);
+        Assert.Contains("FailedGameObject shown", output);
+        Assert.Contains("text: Hide", output);
+    }
+
+    [Fact]
+    public void InVRTheControllerSteersTheMachine()
+    {
+        AtStage(2).Start(Phone.ToStageSelect + "controller on\ntap ControllerState\ntap VROn\nwait 1\ntap StartButton\nwait 4\naim Goal\ntrigger\nwait 12\n");
+
+        Assert.True(new SaveData().ClearInfo[1]);
+    }
+}
