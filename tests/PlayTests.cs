@@ -32,8 +32,14 @@ public class PlayTests
 
     private static int Stars(string output) => Regex.Matches(output, "Star\\d shown").Count;
 
-    private static IEnumerable<float> Z(string output, string name) =>
-        Regex.Matches(output, Regex.Escape(name) + " shown at \\([-\\d.]+, [-\\d.]+, ([-\\d.]+)\\)").Select(m => float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture));
+    private static List<Vector3> At(string output, string name) =>
+        Regex.Matches(output, Regex.Escape(name) + " shown at \\(([-\\d.]+), ([-\\d.]+), ([-\\d.]+)\\)")
+            .Select(m => new Vector3(F(m.Groups[1].Value), F(m.Groups[2].Value), F(m.Groups[3].Value))).ToList();
+
+    private static float F(string number) => float.Parse(number, CultureInfo.InvariantCulture);
+
+    /// <summary>The fill of the first image shown: the failed panel's progress gauge.</summary>
+    private static float Fill(string output) => F(Regex.Match(output, "fill ([\\d.]+)").Groups[1].Value);
 
     [Fact]
     public void APlayerFliesStageOneToTheGoalAndGoesOnToStageTwo()
@@ -84,7 +90,7 @@ public class PlayTests
         Assert.Contains("ClearRateText: 0/1(0%)", output);
         Assert.DoesNotContain("GetMoneyText", output);
         // The goal's wall is 7.4 ahead of the crash, against rays 30 long: 75% of the way.
-        Assert.InRange(float.Parse(Regex.Match(output, "fill ([\\d.]+)").Groups[1].Value, CultureInfo.InvariantCulture), 0.74f, 0.78f);
+        Assert.InRange(Fill(output), 0.74f, 0.78f);
         var save = new SaveData();
         Assert.Equal((0, 1, 0, false), (save.Money, save.PlayNum[1], save.ClearNum[1], save.StageReleaseInfo[2]));
     }
@@ -96,7 +102,7 @@ public class PlayTests
 
         Assert.Contains("? nothing named CheckPanel0", output);
         // Past the second checkpoint, half of the 18 long course, and 3.7 from it: (18 - (9 - 3.7)) / 18 = 70%.
-        Assert.InRange(float.Parse(Regex.Match(output, "fill ([\\d.]+)").Groups[1].Value, CultureInfo.InvariantCulture), 0.68f, 0.73f);
+        Assert.InRange(Fill(output), 0.68f, 0.73f);
     }
 
     [Theory]
@@ -131,7 +137,7 @@ public class PlayTests
     {
         var output = AtStage(9, replayTime: replayTime).Start(ToFlight + "wait 24\nshow Player0(Clone)\n");
 
-        Assert.InRange(Z(output, "Player0(Clone)").Single(), from, to);
+        Assert.InRange(At(output, "Player0(Clone)").Single().z, from, to);
     }
 
     [Fact]
@@ -141,19 +147,22 @@ public class PlayTests
             + "tap RestartImage\nwait 1\nshow Player0(Clone)\ntap PauseImage\ntap ResetButton\nwait 1\n");
 
         Assert.Contains("BGM Game (paused)", output);
-        var machine = Z(output, "Player0(Clone)").ToList();
+        var machine = At(output, "Player0(Clone)");
         Assert.Equal(machine[0], machine[1]);
-        Assert.True(machine[2] > machine[1] + 1);
-        Assert.Single(Z(output, "Gimmick0").Distinct());
+        Assert.True(machine[2].z > machine[1].z + 1);
+        var gimmick = At(output, "Gimmick0");
+        Assert.Equal(gimmick[0], gimmick[1]);
         Assert.Contains("[scene StageSelect]", output);
     }
 
     [Fact]
     public void TheSupportLineTurnsGreenYellowRedAsTheWallAheadComesNear()
     {
-        var output = AtStage(2).Start(ToFlight + "wait 2.4\nshow lineRenderer0\nwait 0.5\nshow lineRenderer0\nwait 0.5\nshow lineRenderer0\nwait 0.5\nshow lineRenderer0\n");
+        var output = AtStage(2).Start(ToFlight + "wait 2.4\nshow lineRenderer0\nwait 0.5\nshow lineRenderer0\nwait 0.5\nshow lineRenderer0\n"
+            + "wait 0.3\nshow lineRenderer0\nwait 0.3\nshow lineRenderer0\n");
 
-        Assert.Equal(new[] { "0.000, 0.000, 0.000", "0.000, 1.000, 0.000", "1.000, 0.922, 0.016", "1.000, 0.000, 0.000" },
+        // The wall ahead is 3.6, 2.7, 1.8, 1.2 and 0.7 away, against the line's 3.
+        Assert.Equal(new[] { "0.000, 0.000, 0.000", "0.000, 1.000, 0.000", "1.000, 0.922, 0.016", "1.000, 0.922, 0.016", "1.000, 0.000, 0.000" },
             Regex.Matches(output, "color RGBA\\((.*), 1.000\\)").Select(m => m.Groups[1].Value));
     }
 
@@ -163,12 +172,12 @@ public class PlayTests
         var output = AtStage(2).Start(ToFlight + "wait 4.5\ntap FailedGameButton\nwait 0.5\nshow ProgressGaugeImage\ntap HideButton\nshow FailedGameObject\nshow ResultText\n"
             + "wait 6\ntexts\nshow CameraParent\npress 600 300\ndrag 620 300\ndrag 640 300\ndrag 660 300\ndrag 680 300\nrelease\nshow CameraParent\ntap HideButton\nshow FailedGameObject\nshow ResultText\n");
 
-        Assert.True(float.Parse(Regex.Match(output, "fill ([\\d.]+)").Groups[1].Value, CultureInfo.InvariantCulture) > 0);
+        Assert.True(Fill(output) > 0);
         Assert.Contains("? nothing named FailedGameObject", output);
         Assert.Contains("text: Show", output);
         Assert.Contains("ReplayTimeText", output);
-        var camera = Regex.Matches(output, "CameraParent shown at \\(([-\\d.]+),").Select(m => float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture)).ToList();
-        Assert.True(camera[1] > camera[0]);
+        var camera = At(output, "CameraParent");
+        Assert.True(camera[1].x > camera[0].x);
         Assert.Contains("FailedGameObject shown", output);
         Assert.Contains("text: Hide", output);
     }
