@@ -393,7 +393,7 @@ namespace Example
 
         /// <summary>
         /// Machine <paramref name="index"/> as it flies, under <paramref name="parent"/>: its body with a collider, the support
-        /// line, the smoke. Its rigidbody floats and its drag holds it at a tenth of its speed over 5 a second.
+        /// line, the smoke. Its rigidbody floats, and a drag of 5 holds it near 1.8 units a second at speed 100.
         /// </summary>
         static GameObject Machine(int index, Transform parent, Transform pointer, GameObject view)
         {
