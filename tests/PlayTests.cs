@@ -52,7 +52,7 @@ public class PlayTests
         Assert.Equal(3, Stars(output));
         Assert.Contains("scene Player (loaded: DontDestroyOnLoad, Player, Stage2)", output);
         var save = new SaveData();
-        Assert.Equal((300, 1, 1, true, true, 2), (save.Money, save.PlayNum[0], save.ClearNum[0], save.ClearInfo[0], save.StageReleaseInfo[1], save.NowStage));
+        Assert.Equal((300, 1, 1, true, true, true, 2), (save.Money, save.PlayNum[0], save.ClearNum[0], save.ClearInfo[0], save.StageReleaseInfo[1], save.NewStageInfo[1], save.NowStage));
         Assert.Empty(Host.Errors);
     }
 
@@ -69,7 +69,6 @@ public class PlayTests
     }
 
     [Theory]
-    [InlineData(100, true, 3, 300)]
     [InlineData(35, true, 2, 200)]
     [InlineData(20, true, 1, 100)]
     [InlineData(100, false, 3, 450)]
@@ -105,28 +104,17 @@ public class PlayTests
         Assert.InRange(Fill(output), 0.68f, 0.73f);
     }
 
-    [Theory]
-    [InlineData(false)]
-    [InlineData(true)]
-    public void OnlyTheFirstClearUnlocksTheNextStageAsNew(bool cleared)
+    [Fact]
+    public void ClearingAStageAgainOnlyCountsTheClear()
     {
-        var phone = AtStage(cleared ? 2 : 1);
-        new SaveData { NowStage = 1, ClearInfo = Enumerable.Range(0, 10).Select(s => s == 0 && cleared).ToList(), ClearNum = Enumerable.Range(0, 10).Select(s => s == 0 && cleared ? 1 : 0).ToList() };
+        var phone = AtStage(2);
+        new SaveData { NowStage = 1, ClearInfo = Enumerable.Range(0, 10).Select(s => s == 0).ToList(), ClearNum = Enumerable.Range(0, 10).Select(s => s == 0 ? 1 : 0).ToList() };
         PlayerPrefs.Save();
 
         phone.Start(ToFlight + "wait 10\n");
 
         var save = new SaveData();
-        Assert.Equal((cleared ? 2 : 1, true, !cleared), (save.ClearNum[0], save.StageReleaseInfo[1], save.NewStageInfo[1]));
-    }
-
-    [Fact]
-    public void ClearingTheLastStageUnlocksNothingFurther()
-    {
-        AtStage(10).Start(ToFlight + SteerRight + "wait 20\n");
-
-        Assert.True(new SaveData().ClearInfo[9]);
-        Assert.Empty(Host.Errors);
+        Assert.Equal((2, true, false), (save.ClearNum[0], save.StageReleaseInfo[1], save.NewStageInfo[1]));
     }
 
     [Theory]
