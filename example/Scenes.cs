@@ -316,8 +316,9 @@ namespace Example
             // The camera rides on CameraParent, which the machine and the replay move; the machine steers to the arrow
             // Pointer. The machines' templates stay in the scene, so that their copies keep both.
             var view = Obj("CameraParent", null).transform;
-            UnityEngine.Camera.main.transform.SetParent(view, false);
-            canvas.GetComponent<Canvas>().worldCamera = UnityEngine.Camera.main;
+            var camera = UnityEngine.Camera.main;
+            camera.transform.SetParent(view, false);
+            canvas.GetComponent<Canvas>().worldCamera = camera;
             var pointer = Obj("Pointer", null);
             pointer.transform.position = new Vector3(0, 0, 20);
             Set(game, "Pointer", pointer);
@@ -387,7 +388,8 @@ namespace Example
             anim.length = 2;
             anim.enabled = false;
             Set(game, animation, anim);
-            Set(game, name.Replace("Object", "") + "Button", Tap(panel.transform, name.Replace("Object", "") + "Button", () => game.OnClickSkipFinishAnimation(clear)));
+            var skip = name.Replace("Object", "") + "Button";
+            Set(game, skip, Tap(panel.transform, skip, () => game.OnClickSkipFinishAnimation(clear)));
             return panel;
         }
 
@@ -467,11 +469,12 @@ namespace Example
             }
             var manager = stage.GetComponent<StageManager>();
             manager.ObjectParent = Obj("Gimmicks", stage.transform);
-            manager.isMoveGimmick = Gimmicks[number - 1].Length > 0;
-            for (int i = 0; i < Gimmicks[number - 1].Length; i++)
+            var gimmicks = Gimmicks[number - 1];
+            manager.isMoveGimmick = gimmicks.Length > 0;
+            for (int i = 0; i < gimmicks.Length; i++)
             {
                 var gimmick = Wall("Gimmick" + i, manager.ObjectParent.transform, start + new Vector3(-8 - 3 * i, 0, length / 2), Vector3.one, false).AddComponent<GimmickController>();
-                Set(gimmick, "Index", Gimmicks[number - 1][i]);
+                Set(gimmick, "Index", gimmicks[i]);
                 Set(gimmick, "Time", 2.0);
             }
             Join(manager);
