@@ -45,7 +45,7 @@ quit              leave";
 
         readonly TextWriter output;
         int scene;
-        int errors, urls;
+        int errors, urls, recentered;
 
         public Commands(TextWriter output) { this.output = output; }
 
@@ -132,7 +132,10 @@ quit              leave";
                     output.WriteLine("buttons: " + string.Join(", ", Host.Objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<Button>())
                         .Where(b => b != null).Select(b => b.interactable ? b.name : b.name + " (off)")));
                     break;
-                case "show": Show(Named(a[0])); break;
+                case "show":
+                    // A hidden object is shown too, the one on screen first.
+                    Show(Host.Objects.Where(o => o.name == a[0]).OrderBy(o => !o.activeInHierarchy).FirstOrDefault() ?? Named(a[0]));
+                    break;
                 case "save": Save(); break;
                 case "sound":
                     var sound = SingletonMonoBehaviour<SoundManager>.Instance;
@@ -155,7 +158,14 @@ quit              leave";
             if (toggle == null && button == null) throw new ArgumentException(name + " is not a button");
             if (!(toggle ?? (Selectable)button).interactable) output.WriteLine(name + " does not respond");
             else if (toggle != null) toggle.isOn = !toggle.isOn;
-            else button.onClick.Invoke();
+            else
+            {
+                // A button that acts while held gets the press and the release around the click, as a short hold.
+                var press = go.GetComponent<Press>();
+                press?.Down.Invoke();
+                press?.Up.Invoke();
+                button.onClick.Invoke();
+            }
             Host.Frame();
         }
 
@@ -213,6 +223,8 @@ quit              leave";
                     case Toggle t: output.WriteLine("  toggle " + (t.isOn ? "on" : "off")); break;
                     case Slider s: output.WriteLine("  slider " + s.value); break;
                     case LineRenderer l: output.WriteLine("  line " + l.GetPosition(0) + " to " + l.GetPosition(l.positionCount - 1) + ", color " + l.startColor); break;
+                    case Canvas canvas: output.WriteLine("  canvas " + canvas.renderMode); break;
+                    case Renderer r: output.WriteLine("  materials " + string.Join(", ", r.materials.Select(m => m.name + " " + m.color))); break;
                     case Transform _: break;
                     default: output.WriteLine("  " + c.GetType().Name); break;
                 }
@@ -243,6 +255,7 @@ quit              leave";
                 Texts();
             }
             for (; urls < Application.OpenedURLs.Count; urls++) output.WriteLine("[opened " + Application.OpenedURLs[urls] + "]");
+            for (; recentered < UnityEngine.XR.InputTracking.Recentered; recentered++) output.WriteLine("[the view is recentered]");
             if (RuntimePermissionHelper.Requested.Count > 0)
             {
                 output.WriteLine("[the system asks to allow " + string.Join(", ", RuntimePermissionHelper.Requested) + ": permission allow|deny]");

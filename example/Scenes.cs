@@ -49,6 +49,11 @@ namespace Example
                 case SceneController.SceneName.Option: Option(canvas); break;
                 case SceneController.SceneName.Help: Help(canvas); break;
             }
+            // Options and help lay their canvas out for VR or the flat screen by the menu's rule.
+            if (scene == SceneController.SceneName.Option || scene == SceneController.SceneName.Help)
+            {
+                canvas.gameObject.AddComponent<MenuController>().MyCanvas = canvas.GetComponent<Canvas>();
+            }
         }
 
         /// <summary>A canvas of the 1334 x 750 layout, placed where the VR view looks at it.</summary>
@@ -105,7 +110,10 @@ namespace Example
             menu.WaitPanel.SetActive(false);
             var battery = Obj("BatteryGaugeObject", panel.transform);
             Set(menu, "BatteryGaugeObject", battery);
-            Set(menu, "BatteryGauge", Gauge(battery).GetComponent<LineGauge>());
+            // The menu sets the battery level afresh every frame, so its gauge shows it at once, not animated.
+            var batteryGauge = Gauge(battery).GetComponent<LineGauge>();
+            batteryGauge.ChangedAnimation = false;
+            Set(menu, "BatteryGauge", batteryGauge);
             Join(menu, ("StageMaterial", 3), ("TransStageMaterial", 3));
         }
 
@@ -224,6 +232,7 @@ namespace Example
             shop.LevelPanel = Obj("LevelPanel", canvas);
             shop.SpeedUpButton = Tap(shop.LevelPanel.transform, "SpeedUpButton", shop.OnClickSpeedLevel);
             shop.TurnUpButton = Tap(shop.LevelPanel.transform, "TurnUpButton", shop.OnClickTurnLevel);
+            foreach (var name in new[] { "SpeedText", "TurnText", "SpeedCostText", "TurnCostText" }) Set(shop, name, Label(name, shop.LevelPanel.transform, ""));
             shop.ObjectParent = Obj("ObjectParent", canvas).transform;
             shop.ErrorObject = Obj("ErrorObject", canvas);
             shop.ErrorObject.SetActive(false);
@@ -285,17 +294,25 @@ namespace Example
             Set(pages, "helpController", help);
             var top = Obj("TopPanel", canvas);
             Set(help, "TopPanel", top);
-            foreach (var (name, index) in new[] { ("VR", 0), ("Tap", 1), ("Rule", 3), ("Operation", 4) }) Tap(top.transform, name, () => help.OnClickChoiceMode(index));
-            var texts = new TMPro.TextMeshProUGUI[5];
-            foreach (var (name, index) in new[] { ("VRPanel", 0), ("TapPanel", 1), ("RulePanel", 3), ("OperationPanel", 4) })
+            var operation = Obj("OperationPanel", canvas);
+            operation.SetActive(false);
+            Set(help, "OperationPanel", operation);
+            foreach (var (name, index) in new[] { ("Rule", 3), ("Operation", 4) }) Tap(top.transform, name, () => help.OnClickChoiceMode(index));
+            // The operation panel chooses between the VR and the tap help.
+            foreach (var (name, index) in new[] { ("VR", 0), ("Tap", 1) }) Tap(operation.transform, name, () => help.OnClickChoiceMode(index));
+            // One text a HelpController.TextType: VR, Tap, Rule.
+            var texts = new[] { "VRPanel", "TapPanel", "RulePanel" }.Select(name =>
             {
                 var panel = Obj(name, canvas);
-                texts[index] = Add<TMPro.TextMeshProUGUI>(name + "Text", panel.transform);
                 panel.SetActive(false);
                 Set(help, name, panel);
-            }
-            texts[2] = Add<TMPro.TextMeshProUGUI>("BackText", pages.transform);
+                return Add<TMPro.TextMeshProUGUI>(name + "Text", panel.transform);
+            }).ToArray();
             Set(pages, "TextMeshPro", texts);
+            // The controller model whose third material blinks on the VR help's last page.
+            var controller = Add<SkinnedMeshRenderer>("ControllerMesh", canvas);
+            controller.materials = new[] { new Material("Body"), new Material("Pad"), new Material("Trigger") };
+            Set(pages, "ControllerMesh", controller);
             var arrows = Obj("Arrows", canvas);
             Tap(arrows.transform, "LeftButton", () => pages.OnClick(false));
             Tap(arrows.transform, "RightButton", () => pages.OnClick(true));

@@ -34,7 +34,7 @@ public static class VvrController
 
     public static void ConnectRequest(int controller, string address)
     {
-        if (state == VvrConnectionState.Disconnected || state == VvrConnectionState.Disconnecting || state == VvrConnectionState.Error)
+        if (state == VvrConnectionState.Disconnected || state == VvrConnectionState.Disconnecting)
         {
             state = VvrConnectionState.Connecting;
         }
@@ -64,7 +64,8 @@ public static class VvrController
     {
         down.Clear();
         up.Clear();
-        if (state == VvrConnectionState.Connecting) state = Present ? VvrConnectionState.Connected : VvrConnectionState.Error;
+        // A connect request with no controller in reach comes to nothing: the link stays down.
+        if (state == VvrConnectionState.Connecting) state = Present ? VvrConnectionState.Connected : VvrConnectionState.Disconnected;
         else if (state == VvrConnectionState.Disconnecting) state = VvrConnectionState.Disconnected;
     }
 

@@ -18,8 +18,8 @@ public class iTween
     readonly float time, delay;
     readonly EaseType ease;
     readonly bool pingPong;
-    float elapsed;
-    bool started, paused, done;
+    float elapsed, legStart;
+    bool started, paused, done, back;
     // A move tween's start and end, per axis (null where the axis is not moved).
     readonly float?[] moveTo = new float?[3];
     Vector3 moveFrom;
@@ -112,16 +112,17 @@ public class iTween
         if (elapsed < delay) return;
         if (!started && type == "move") moveFrom = moveLocal ? target.transform.localPosition : target.transform.position;
         started = true;
-        float run = elapsed - delay;
+        float run = elapsed - delay - legStart;
         float p = time <= 0 ? 1 : run / time;
         bool finished = !pingPong && p >= 1;
-        if (pingPong)
+        Apply(Ease(Mathf.Clamp01(back ? 1 - p : p)));
+        if (pingPong && p >= 1)
         {
-            // Forth and back again, for ever.
-            p %= 2;
-            if (p > 1) p = 2 - p;
+            // Forth and back again, for ever: a leg ends at the frame that passes its time, showing its end, and the
+            // next leg turns back from that frame.
+            legStart += run;
+            back = !back;
         }
-        Apply(Ease(Mathf.Clamp01(p)));
         if (finished)
         {
             done = true;

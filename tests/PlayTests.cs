@@ -99,7 +99,7 @@ public class PlayTests
     {
         var output = AtStage(1).Start(ToFlight + "wait 3\nshow CheckPanel0\n" + SteerRight + "wait 4\ntap FailedGameButton\nwait 2\nshow ProgressGaugeImage\n");
 
-        Assert.Contains("? nothing named CheckPanel0", output);
+        Assert.Contains("CheckPanel0 hidden", output);
         // Past the second checkpoint, half of the 18 long course, and 3.7 from it: (18 - (9 - 3.7)) / 18 = 70%.
         Assert.InRange(Fill(output), 0.68f, 0.73f);
     }
@@ -161,7 +161,7 @@ public class PlayTests
             + "wait 6\ntexts\nshow CameraParent\npress 600 300\ndrag 620 300\ndrag 640 300\ndrag 660 300\ndrag 680 300\nrelease\nshow CameraParent\ntap HideButton\nshow FailedGameObject\nshow ResultText\n");
 
         Assert.True(Fill(output) > 0);
-        Assert.Contains("? nothing named FailedGameObject", output);
+        Assert.Contains("FailedGameObject hidden", output);
         Assert.Contains("text: Show", output);
         Assert.Contains("ReplayTimeText", output);
         var camera = At(output, "CameraParent");

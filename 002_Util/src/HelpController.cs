@@ -168,8 +168,8 @@ public class HelpController : MonoBehaviour, IButtonInvokable {
                 // TextIndex selects the TextMeshPro slot and the description list used for the
                 // page count. It must be set before StartText, which reads it at once.
                 textController.TextIndex = (int) HelpNumber.VR;
-                // textData keys 0, 1 and 2 match TextType VR, Tap and Rule. HelpNumber.Rule is 3,
-                // so the Rule case below looks up key 2 directly. A missing key throws
+                // textData keys 0, 1 and 2 match TextType VR, Tap and Rule, so the Rule case below
+                // uses TextType.Rule, not HelpNumber.Rule (3). A missing key throws
                 // KeyNotFoundException.
                 textController.StartText(textData[0]);
                 break;
@@ -203,7 +203,7 @@ public class HelpController : MonoBehaviour, IButtonInvokable {
                 TopPanel.SetActive(false);
                 RulePanel.SetActive(true);
                 BackButton.SetActive(true);
-                textController.TextIndex = (int) HelpNumber.Rule;
+                textController.TextIndex = (int) TextType.Rule;
                 textController.StartText(textData[2]);
                 break;
             //Oparation

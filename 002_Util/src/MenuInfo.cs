@@ -277,6 +277,8 @@ public class MenuInfo : Util.Singleton.SingletonMonoBehaviour<MenuInfo>, IButton
             Panel.SetActive(false);
             Util.Singleton.SingletonMonoBehaviour<VRController>.Instance.ControllerObject.SetActive(false);
         }
+        // A menu button that changed the scene closed the menu.
+        MenuPanel.SetActive(isMenuOpen);
         DontDestroyCanvas.worldCamera = Camera.main;
     }
 
@@ -496,14 +498,13 @@ public class MenuInfo : Util.Singleton.SingletonMonoBehaviour<MenuInfo>, IButton
                 {
                     Util.Singleton.SingletonMonoBehaviour<Util.Sounds.SoundManager>.Instance.PlaySE(Util.Sounds.SE.CloseMenuSE, false, 0f, true);
 
+                    MenuPanel.SetActive(false);
                     isMenuOpen = false;
                 }
                 else
                 {
                     Util.Singleton.SingletonMonoBehaviour<Util.Sounds.SoundManager>.Instance.PlaySE(Util.Sounds.SE.OpenMenuSE, false, 0f, true);
 
-                    // Closing only plays the sound and clears the flag; the panel is not hidden
-                    // here.
                     MenuPanel.SetActive(true);
                     isMenuOpen = true;
                 }
