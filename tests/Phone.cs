@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Example;
 using UnityEngine;
 
@@ -14,6 +16,25 @@ public class Phone
 
     /// <summary>The commands that take a returning player from the title into stage select.</summary>
     public const string ToStageSelect = "tap TapStart\npermission allow\nwait 1\n";
+
+    /// <summary>The commands that open the menu in stage select and go to <paramref name="screen"/> (Customize, Shop, Option, Help).</summary>
+    public static string ToMenu(string screen) => ToStageSelect + "tap MenuButton\ntap " + screen + "\nwait 1\n";
+
+    /// <summary>A returning player's phone with this money and these machines released, each at its base speed and turn.</summary>
+    public static Phone Returning(int money, params bool[] released)
+    {
+        var phone = new Phone();
+        float[][] bases = { new float[] { 100, 3 }, new float[] { 120, 4 }, new float[] { 150, 5 } };
+        new SaveData
+        {
+            IsFirstPlay = false,
+            Money = money,
+            PlayerModelRelease = released.ToList(),
+            MachineAbility = released.Select((r, i) => r ? new List<float> { bases[i][0], bases[i][1], bases[i][0], bases[i][1] } : new List<float> { 0, 0, 0, 0 }).ToList(),
+        };
+        PlayerPrefs.Save();
+        return phone;
+    }
 
     /// <summary>The phone's save folder is in use from here on, so a test can write a SaveData before the first start.</summary>
     public Phone()

@@ -1,0 +1,33 @@
+using UnityEngine;
+using Xunit;
+
+public class OptionTests
+{
+    [Fact]
+    public void ThePlayersSoundAndReplayChoicesAreKeptForTheNextStart()
+    {
+        var phone = Phone.Returning(0, true, false, false);
+        var output = phone.Start(Phone.ToMenu("Option")
+            + "tap ShortToggle\nslide BGMSlider 0.4\nslide SESlider 0.3\ntap SEButton\ntap HelpOpen\nshow HelpObject\ntap HelpClose\nshow HelpObject\n");
+        var again = phone.Start(Phone.ToMenu("Option") + "sound\nshow ShortToggle\nshow FullToggle\n");
+
+        Assert.Contains("HelpObject shown", output);
+        Assert.Contains("HelpObject hidden", output);
+        Assert.Equal(3, new SaveData().ReplayTime);
+        Assert.Contains("SEText: Off", again);
+        Assert.Contains("BGM Select at 0.4, SE at 0;", again);
+        Assert.Contains("ShortToggle shown at (-64.20, 23.09, 200.00)\n  image: color RGBA(1.000, 1.000, 1.000, 1.000), fill 1\n  BoxCollider2D\n  toggle on", again.Replace("\r", ""));
+        Assert.Contains("toggle off", again);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void AMutedBGMStaysSilentWhileItsSliderMovesAndComesBackAtTheNewVolume()
+    {
+        var output = Phone.Returning(0, true, false, false).Start(Phone.ToMenu("Option")
+            + "tap BGMButton\nslide BGMSlider 0.5\nsound\ntap BGMButton\nsound\n");
+
+        Assert.Contains("BGM Select at 0, SE at 1;", output);
+        Assert.Contains("BGM Select at 0.5, SE at 1;", output);
+    }
+}
