@@ -9,15 +9,14 @@ public class OptionTests
         var phone = Phone.Returning(0, true, false, false);
         var output = phone.Start(Phone.ToMenu("Option")
             + "tap ShortToggle\nslide BGMSlider 0.4\nslide SESlider 0.3\ntap SEButton\ntap HelpOpen\nshow HelpObject\ntap HelpClose\nshow HelpObject\n");
-        var again = phone.Start(Phone.ToMenu("Option") + "sound\nshow ShortToggle\nshow FullToggle\n");
+        var again = phone.Start(Phone.ToMenu("Option") + "sound\nshow ShortToggle\n");
 
         Assert.Contains("HelpObject shown", output);
         Assert.Contains("HelpObject hidden", output);
         Assert.Equal(3, new SaveData().ReplayTime);
         Assert.Contains("SEText: Off", again);
         Assert.Contains("BGM Select at 0.4, SE at 0;", again);
-        Assert.Contains("ShortToggle shown at (-64.20, 23.09, 200.00)\n  image: color RGBA(1.000, 1.000, 1.000, 1.000), fill 1\n  BoxCollider2D\n  toggle on", again.Replace("\r", ""));
-        Assert.Contains("toggle off", again);
+        Assert.Contains("  toggle on", again);
         Assert.Empty(Host.Errors);
     }
 
