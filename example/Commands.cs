@@ -132,10 +132,7 @@ quit              leave";
                     output.WriteLine("buttons: " + string.Join(", ", Host.Objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<Button>())
                         .Where(b => b != null).Select(b => b.interactable ? b.name : b.name + " (off)")));
                     break;
-                case "show":
-                    // A hidden object is shown too, the one on screen first.
-                    Show(Host.Objects.Where(o => o.name == a[0]).OrderBy(o => !o.activeInHierarchy).FirstOrDefault() ?? Named(a[0]));
-                    break;
+                case "show": Show(Named(a[0], true)); break;
                 case "save": Save(); break;
                 case "sound":
                     var sound = SingletonMonoBehaviour<SoundManager>.Instance;
@@ -146,8 +143,10 @@ quit              leave";
             }
         }
 
-        static GameObject Named(string name) =>
-            Host.Objects.FirstOrDefault(o => o.name == name && o.activeInHierarchy) ?? throw new ArgumentException("nothing named " + name + " on screen");
+        /// <summary>The object named <paramref name="name"/> on screen; with <paramref name="hidden"/>, else a hidden one of that name.</summary>
+        static GameObject Named(string name, bool hidden = false) =>
+            Host.Objects.Where(o => o.name == name && (hidden || o.activeInHierarchy)).OrderBy(o => !o.activeInHierarchy).FirstOrDefault()
+            ?? throw new ArgumentException("nothing named " + name + (hidden ? "" : " on screen"));
 
         /// <summary>A tap on a button, as the event system hands it to the button.</summary>
         void Tap(string name)
