@@ -211,7 +211,8 @@ quit              leave";
 
         void Show(GameObject go)
         {
-            output.WriteLine(go.name + (go.activeInHierarchy ? " shown" : " hidden") + " at " + go.transform.position);
+            var turned = go.transform.rotation == Quaternion.identity ? "" : ", facing " + go.transform.eulerAngles;
+            output.WriteLine(go.name + (go.activeInHierarchy ? " shown" : " hidden") + " at " + go.transform.position + turned);
             foreach (var c in go.GetComponents<Component>())
             {
                 switch (c)

@@ -113,6 +113,8 @@ namespace Example
             // The menu sets the battery level afresh every frame, so its gauge shows it at once, not animated.
             var batteryGauge = Gauge(battery).GetComponent<LineGauge>();
             batteryGauge.ChangedAnimation = false;
+            // Red at 30% or less, as the menu warns of a low battery, white above.
+            batteryGauge.SetColorBoundaryList(new[] { new ColorBoundary(30, Color.red), new ColorBoundary(100, Color.white) });
             Set(menu, "BatteryGauge", batteryGauge);
             Join(menu, ("StageMaterial", 3), ("TransStageMaterial", 3));
         }
@@ -232,7 +234,9 @@ namespace Example
             shop.LevelPanel = Obj("LevelPanel", canvas);
             shop.SpeedUpButton = Tap(shop.LevelPanel.transform, "SpeedUpButton", shop.OnClickSpeedLevel);
             shop.TurnUpButton = Tap(shop.LevelPanel.transform, "TurnUpButton", shop.OnClickTurnLevel);
-            foreach (var name in new[] { "SpeedText", "TurnText", "SpeedCostText", "TurnCostText" }) Set(shop, name, Label(name, shop.LevelPanel.transform, ""));
+            foreach (var name in new[] { "SpeedText", "TurnText" }) Set(shop, name, Label(name, shop.LevelPanel.transform, ""));
+            // The costs are padded to one width by CustomText's rich-text blanks, on its own text widget.
+            foreach (var name in new[] { "SpeedCostText", "TurnCostText" }) Set(shop, name, Add<Util.UI.Texts.CustomText>(name, shop.LevelPanel.transform));
             shop.ObjectParent = Obj("ObjectParent", canvas).transform;
             shop.ErrorObject = Obj("ErrorObject", canvas);
             shop.ErrorObject.SetActive(false);
@@ -336,6 +340,8 @@ namespace Example
             var camera = UnityEngine.Camera.main;
             camera.transform.SetParent(view, false);
             canvas.GetComponent<Canvas>().worldCamera = camera;
+            // The screen-space canvas stands at the camera's plane distance of 100, where CanvasScale makes it fill the view.
+            canvas.position = new Vector3(0, 0, 100);
             var pointer = Obj("Pointer", null);
             pointer.transform.position = new Vector3(0, 0, 20);
             Set(game, "Pointer", pointer);
@@ -390,6 +396,19 @@ namespace Example
             var badge = Label("ReplayImage", canvas, "Replay").gameObject;
             Set(game, "ReplayImageObject", badge);
             foreach (var panel in stars.Append(pause).Append(paused).Append(finish).Append(failed).Append(hide).Append(replay).Append(badge)) panel.SetActive(false);
+            // The horizon guide beside the course faces the camera, its cone points level away from the origin and the
+            // image under it turns with the view.
+            var horizon = Obj("VRHorizontalChecker", null).AddComponent<VRHorizontalChecker>();
+            horizon.transform.position = new Vector3(10, -5, 20);
+            Set(horizon, "camera", camera.transform);
+            Set(horizon, "cameraParent", view);
+            Join(horizon);
+            // In VR the game casts a 3D ray from the camera at these buttons and knows them by name.
+            game.UICamera = camera;
+            foreach (var button in canvas.GetComponentsInChildren<Button>().Where(b => new[] { "NextButton", "RetryButton", "ResetButton", "HideButton" }.Contains(b.name)))
+            {
+                button.gameObject.AddComponent<BoxCollider>().size = new Vector3(150, 60, 1);
+            }
             Join(game);
         }
 
