@@ -1,0 +1,58 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+public class VRPointerTests
+{
+    /// <summary>The commands that connect the controller and turn VR on in stage select.</summary>
+    private const string InVR = "controller on\ntap ControllerState\ntap VROn\nwait 1\n";
+
+    private const string Red = "materials Mesh RGBA(1.000, 0.000, 0.000, 1.000)";
+    private const string White = "materials Mesh RGBA(1.000, 1.000, 1.000, 1.000)";
+
+    [Fact]
+    public void TheControllerAimsTheRayAndItsTriggerPressesWhatTheRayHits()
+    {
+        var output = Phone.Returning(0, true, false, false).Start(Phone.ToStageSelect + InVR
+            + "aim ViewSelectButtonRight\ntrigger down\nshow Mesh\ntrigger up\nshow Mesh\naim SupportOff\ntrigger\naim StageSelectUpButton\ntrigger\ntexts\n");
+
+        Assert.True(output.IndexOf(Red) < output.LastIndexOf(White));
+        Assert.Contains("ViewText: TPP", output);
+        Assert.Contains("StageText: Stage 1", output);
+        Assert.False(new SaveData().IsSupportLine);
+        Assert.Equal(2, new SaveData().ViewSelect);
+    }
+
+    [Fact]
+    public void InFlightTheRayPressesTheResultButtonsByName()
+    {
+        var output = Phone.Returning(0, true, false, false).Start(Phone.ToStageSelect + InVR
+            + "tap StartButton\nwait 4\naim Goal\ntrigger\nwait 12\naim HideButton\ntrigger\ntexts\ntrigger\naim NextButton\ntrigger\nwait 1\nscene\n");
+
+        Assert.Contains("ResultText: Show", output);
+        Assert.Contains("scene Player (loaded: DontDestroyOnLoad, Player, Stage2)", output);
+    }
+
+    [Fact]
+    public void TheTriggerHeldDownRepeatsAButtonAndDragsASlider()
+    {
+        var output = Phone.Returning(0, true, false, false).Start(Phone.ToStageSelect + InVR
+            + "tap MenuButton\ntap Customize\nwait 1\naim SpeedDownButton\ntrigger down\nwait 1.5\ntrigger up\nwait 0.5\ntexts\n"
+            + "tap MenuButton\ntap Option\nwait 1\naim BGMSlider\ntrigger down\nshow BGMSlider\ntrigger up\n");
+
+        Assert.Contains("SpeedValueText: 72", output);
+        Assert.Contains("slider 0.5", output);
+    }
+
+    [Fact]
+    public void AControllerLostForTenSecondsTurnsVROffAndReturnsToStageSelect()
+    {
+        var phone = Phone.Returning(0, true, false, false);
+        var output = phone.Start(Phone.ToStageSelect + InVR + "tap MenuButton\ntap Help\nwait 1\n"
+            + "controller off\nwait 6\ncontroller on\ntap ControllerState\nframes 1\ncontroller off\nwait 9\nscene\nwait 1.5\nscene\n");
+
+        Assert.Contains("scene Help (loaded: DontDestroyOnLoad, Help)", output);
+        Assert.Contains("scene StageSelect (loaded: DontDestroyOnLoad, StageSelect)", output);
+        Assert.False(new SaveData().IsVR);
+    }
+}
