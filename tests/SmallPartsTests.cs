@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
+using System.Threading.Tasks;
 using UnityEngine;
 using Util;
 using Xunit;
@@ -45,7 +46,7 @@ public class SmallPartsTests
     }
 
     [Fact]
-    public void ATableLoadsTheSameAtOnceByTaskAndStepByStepWithoutItsLastLineBreak()
+    public async Task ATableLoadsTheSameAtOnceByTaskAndStepByStepWithoutItsLastLineBreak()
     {
         var root = Resources.Root;
         Resources.Root = Directory.CreateTempSubdirectory().FullName;
@@ -55,7 +56,7 @@ public class SmallPartsTests
             File.WriteAllText(Path.Combine(Resources.Root, "CSV", "Table.csv"), "1,a\r\n2,\"b\r\nc\"\r\n");
 
             Assert.Equal(new[] { new List<string> { "1", "a" }, new List<string> { "2", "b\nc" } }, CSVUtil.LoadCSVData("CSV/Table"));
-            Assert.Equal("1,a\r\n2,\"b\r\nc\"", CSVUtil.LoadCSVAsync("CSV/Table", new CancellationTokenSource()).Result);
+            Assert.Equal("1,a\r\n2,\"b\r\nc\"", await CSVUtil.LoadCSVAsync("CSV/Table", new CancellationTokenSource()));
             var steps = CSVUtil.LoadCSVAsync("CSV/Table");
             string loaded = null;
             while (loaded == null && steps.MoveNext()) loaded = steps.Current;
