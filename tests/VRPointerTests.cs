@@ -16,7 +16,8 @@ public class VRPointerTests
         var output = Phone.Returning(0, true, false, false).Start(Phone.ToStageSelect + InVR
             + "aim ViewSelectButtonRight\ntrigger down\nshow Mesh\ntrigger up\nshow Mesh\naim SupportOff\ntrigger\naim StageSelectUpButton\ntrigger\ntexts\n");
 
-        Assert.True(output.IndexOf(Red) < output.LastIndexOf(White));
+        Assert.Contains(Red, output);
+        Assert.Contains(White, output.Substring(output.IndexOf(Red)));
         Assert.Contains("ViewText: TPP", output);
         Assert.Contains("StageText: Stage 1", output);
         Assert.False(new SaveData().IsSupportLine);
