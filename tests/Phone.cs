@@ -17,6 +17,9 @@ public class Phone
     /// <summary>The commands that take a returning player from the title into stage select.</summary>
     public const string ToStageSelect = "tap TapStart\npermission allow\nwait 1\n";
 
+    /// <summary>The commands that connect the controller and turn VR on in stage select.</summary>
+    public const string InVR = "controller on\ntap ControllerState\ntap VROn\nwait 1\n";
+
     /// <summary>The commands that open the menu in stage select and go to <paramref name="screen"/> (Customize, Shop, Option, Help).</summary>
     public static string ToMenu(string screen) => ToStageSelect + "tap MenuButton\ntap " + screen + "\nwait 1\n";
 

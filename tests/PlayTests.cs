@@ -173,7 +173,7 @@ public class PlayTests
     [Fact]
     public void InVRTheControllerSteersTheMachine()
     {
-        AtStage(2).Start(Phone.ToStageSelect + "controller on\ntap ControllerState\ntap VROn\nwait 1\ntap StartButton\nwait 4\naim Goal\ntrigger\nwait 12\n");
+        AtStage(2).Start(Phone.ToStageSelect + Phone.InVR + "tap StartButton\nwait 4\naim Goal\ntrigger\nwait 12\n");
 
         Assert.True(new SaveData().ClearInfo[1]);
     }

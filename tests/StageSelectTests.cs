@@ -53,7 +53,7 @@ public class StageSelectTests
     public void VRIsRefusedUntilAControllerIsConnected()
     {
         var output = Unlocked(1).Start(Phone.ToStageSelect + "tap VROn\nshow ControllerErrorPanel\ntap CloseControllerError\n"
-            + "controller on\ntap ControllerState\ntap VROn\nwait 1\n");
+            + Phone.InVR);
 
         Assert.Contains("ControllerErrorPanel shown", output);
         Assert.Contains("ControllerStateText: Connected", output);

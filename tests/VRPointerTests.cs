@@ -1,19 +1,14 @@
-using System.Linq;
-using System.Text.RegularExpressions;
 using Xunit;
 
 public class VRPointerTests
 {
-    /// <summary>The commands that connect the controller and turn VR on in stage select.</summary>
-    private const string InVR = "controller on\ntap ControllerState\ntap VROn\nwait 1\n";
-
     private const string Red = "materials Mesh RGBA(1.000, 0.000, 0.000, 1.000)";
     private const string White = "materials Mesh RGBA(1.000, 1.000, 1.000, 1.000)";
 
     [Fact]
     public void TheControllerAimsTheRayAndItsTriggerPressesWhatTheRayHits()
     {
-        var output = Phone.Returning(0, true, false, false).Start(Phone.ToStageSelect + InVR
+        var output = Phone.Returning(0, true, false, false).Start(Phone.ToStageSelect + Phone.InVR
             + "aim ViewSelectButtonRight\ntrigger down\nshow Mesh\ntrigger up\nshow Mesh\naim SupportOff\ntrigger\naim StageSelectUpButton\ntrigger\ntexts\n");
 
         Assert.Contains(Red, output);
@@ -27,7 +22,7 @@ public class VRPointerTests
     [Fact]
     public void InFlightTheRayPressesTheResultButtonsByName()
     {
-        var output = Phone.Returning(0, true, false, false).Start(Phone.ToStageSelect + InVR
+        var output = Phone.Returning(0, true, false, false).Start(Phone.ToStageSelect + Phone.InVR
             + "tap StartButton\nwait 4\naim Goal\ntrigger\nwait 12\naim HideButton\ntrigger\ntexts\ntrigger\naim NextButton\ntrigger\nwait 1\nscene\n");
 
         Assert.Contains("ResultText: Show", output);
@@ -37,7 +32,7 @@ public class VRPointerTests
     [Fact]
     public void TheTriggerHeldDownRepeatsAButtonAndDragsASlider()
     {
-        var output = Phone.Returning(0, true, false, false).Start(Phone.ToStageSelect + InVR
+        var output = Phone.Returning(0, true, false, false).Start(Phone.ToStageSelect + Phone.InVR
             + "tap MenuButton\ntap Customize\nwait 1\naim SpeedDownButton\ntrigger down\nwait 1.5\ntrigger up\nwait 0.5\ntexts\n"
             + "tap MenuButton\ntap Option\nwait 1\naim BGMSlider\ntrigger down\nshow BGMSlider\ntrigger up\n");
 
@@ -48,8 +43,7 @@ public class VRPointerTests
     [Fact]
     public void AControllerLostForTenSecondsTurnsVROffAndReturnsToStageSelect()
     {
-        var phone = Phone.Returning(0, true, false, false);
-        var output = phone.Start(Phone.ToStageSelect + InVR + "tap MenuButton\ntap Help\nwait 1\n"
+        var output = Phone.Returning(0, true, false, false).Start(Phone.ToStageSelect + Phone.InVR + "tap MenuButton\ntap Help\nwait 1\n"
             + "controller off\nwait 6\ncontroller on\ntap ControllerState\nframes 1\ncontroller off\nwait 9\nscene\nwait 1.5\nscene\n");
 
         Assert.Contains("scene Help (loaded: DontDestroyOnLoad, Help)", output);
