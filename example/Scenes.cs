@@ -130,7 +130,7 @@ namespace Example
             Label("Version", canvas, "Ver ").gameObject.AddComponent<ShowVersion>();
             title.ErrorPanel = Obj("ErrorPanel", canvas);
             title.ErrorPanel.SetActive(false);
-            title.errorText = Label("ErrorText", title.ErrorPanel.transform, "");
+            title.errorText = Label("ErrorText", title.ErrorPanel.transform, "Location permission is needed to play.");
             Tap(title.ErrorPanel.transform, "OKButton", () => { title.ErrorPanel.SetActive(false); title.OnClickOK(); });
             var terms = Obj("TermOfServicePanel", canvas);
             terms.SetActive(false);

@@ -22,6 +22,16 @@ public class CustomizeTests
     }
 
     [Fact]
+    public void CustomizeOpensAgainOnTheMachineChosenThere()
+    {
+        var output = Phone.Returning(0, true, true, false).Start(Phone.ToMenu("Customize")
+            + "tap RightButton\ntap MenuButton\ntap Option\nwait 1\ntap MenuButton\ntap Customize\nwait 1\ntexts\ntap MenuButton\ntap StageSelect\nwait 1\n");
+
+        Assert.Equal("120", Values(output, "Speed").Last());
+        Assert.Equal(1, new SaveData().PlayerModel);
+    }
+
+    [Fact]
     public void HoldingRepeatsAfterASecondAndStopsAtTheLimits()
     {
         var phone = Phone.Returning(0, true, false, false);

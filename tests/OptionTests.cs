@@ -20,13 +20,15 @@ public class OptionTests
         Assert.Empty(Host.Errors);
     }
 
-    [Fact]
-    public void AMutedBGMStaysSilentWhileItsSliderMovesAndComesBackAtTheNewVolume()
+    [Theory]
+    [InlineData("BGM", "BGM Select at 0, SE at 1;", "BGM Select at 0.5, SE at 1;")]
+    [InlineData("SE", "BGM Select at 1, SE at 0;", "BGM Select at 1, SE at 0.5;")]
+    public void AMutedSoundStaysSilentWhileItsSliderMovesAndComesBackAtTheNewVolume(string sound, string muted, string back)
     {
         var output = Phone.Returning(0, true, false, false).Start(Phone.ToMenu("Option")
-            + "tap BGMButton\nslide BGMSlider 0.5\nsound\ntap BGMButton\nsound\n");
+            + $"tap {sound}Button\nslide {sound}Slider 0.5\nsound\ntap {sound}Button\nsound\n");
 
-        Assert.Contains("BGM Select at 0, SE at 1;", output);
-        Assert.Contains("BGM Select at 0.5, SE at 1;", output);
+        Assert.Contains(muted, output);
+        Assert.Contains(back, output);
     }
 }

@@ -117,6 +117,16 @@ public class PlayTests
         Assert.Equal((2, true, false), (save.ClearNum[0], save.StageReleaseInfo[1], save.NewStageInfo[1]));
     }
 
+    [Fact]
+    public void NextAfterTheLastStagePlaysItAgain()
+    {
+        var output = AtStage(10).Start(ToFlight + SteerRight + "wait 20\ntap NextButton\nwait 1\nscene\n");
+
+        Assert.Contains("scene Player (loaded: DontDestroyOnLoad, Player, Stage10)", output);
+        Assert.Equal(10, new SaveData().NowStage);
+        Assert.Empty(Host.Errors);
+    }
+
     [Theory]
     [InlineData(0, 0, 0.1f)]
     [InlineData(3, 25, 29)]

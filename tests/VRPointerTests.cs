@@ -1,3 +1,4 @@
+using UnityEngine;
 using Xunit;
 
 public class VRPointerTests
@@ -49,5 +50,15 @@ public class VRPointerTests
         Assert.Contains("scene Help (loaded: DontDestroyOnLoad, Help)", output);
         Assert.Contains("scene StageSelect (loaded: DontDestroyOnLoad, StageSelect)", output);
         Assert.False(new SaveData().IsVR);
+    }
+
+    [Fact]
+    public void AControllerLostInFlightLeavesAWorkingStageSelect()
+    {
+        var output = Phone.Returning(0, true, false, false).Start(Phone.ToStageSelect + Phone.InVR
+            + "aim StartButton\ntrigger\nwait 2\ncontroller off\nwait 11\ntexts\n");
+
+        Assert.Contains("StageText: Stage 1", output.Substring(output.LastIndexOf("[scene StageSelect]")));
+        Assert.Empty(Host.Errors);
     }
 }

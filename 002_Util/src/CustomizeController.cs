@@ -530,6 +530,7 @@ public class CustomizeController : MonoBehaviour,IButtonInvokable,IButtonInvokab
             SingletonMonoBehaviour<VRController>.Instance.DownProcesses.Remove(this);
             // The machine shown when the screen closes becomes the selected player model.
             SingletonMonoBehaviour<AppData>.Instance.SaveData.PlayerModel = productIndex;
+            SingletonMonoBehaviour<MenuInfo>.Instance.NowReleaseModelNum = nowReleaseModelNum;
             PlayerPrefs.Save();
         }
     }

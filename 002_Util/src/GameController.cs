@@ -1127,9 +1127,12 @@ public class GameController : SingletonMonoBehaviour<GameController> , IButtonIn
            this.gameObject, iTween.Hash("from", 0, "to", 1, "time", 0.5f, "onUpdate", "FadeUpdate"));
             GameAngleRot = Input.gyro.attitude;
             // The stage number moves forward and is saved before the scene reload, so the new
-            // scene reads the next stage on Initialize.
-            SingletonMonoBehaviour<AppData>.Instance.SaveData.NowStage += 1;
-            SingletonMonoBehaviour<MenuInfo>.Instance.NowReleaseStageNum += 1;
+            // scene reads the next stage on Initialize. The last stage is played again.
+            if (SingletonMonoBehaviour<AppData>.Instance.SaveData.NowStage != SingletonMonoBehaviour<AppData>.Instance.SaveData.StageReleaseInfo.Count)
+            {
+                SingletonMonoBehaviour<AppData>.Instance.SaveData.NowStage += 1;
+                SingletonMonoBehaviour<MenuInfo>.Instance.NowReleaseStageNum += 1;
+            }
             PlayerPrefs.Save();
             SingletonMonoBehaviour<SceneController>.Instance.LoadScene(SceneController.SceneName.Player);
         }

@@ -280,9 +280,9 @@ public class OptionController : MonoBehaviour, IButtonInvokable, IButtonInvokabe
     /// </summary>
     public void ChangeSESlider() {
         SingletonMonoBehaviour<AppData>.Instance.SaveData.VolumeSE = VolumeSE.value;
-        // SEVolume is set even when SE is muted, so moving the slider while muted makes the SE
-        // audible again without changing IsSE.
-        SingletonMonoBehaviour<SoundManager>.Instance.SEVolume = SingletonMonoBehaviour<AppData>.Instance.SaveData.VolumeSE;
+        if (SingletonMonoBehaviour<AppData>.Instance.SaveData.IsSE) {
+            SingletonMonoBehaviour<SoundManager>.Instance.SEVolume = SingletonMonoBehaviour<AppData>.Instance.SaveData.VolumeSE;
+        }
         if (SingletonMonoBehaviour<AppData>.Instance.SaveData.IsSE && isOnSE) {
             SingletonMonoBehaviour<SoundManager>.Instance.PlaySE(SE.decision, false, 0, false);
         }

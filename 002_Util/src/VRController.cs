@@ -174,6 +174,7 @@ public class VRController : SingletonMonoBehaviour<VRController>
                     VvrController.DisconnectRequest();
                     SingletonMonoBehaviour<AppData>.Instance.SaveData.IsVR = false;
                     SingletonMonoBehaviour<SceneController>.Instance.LoadScene(SceneController.SceneName.StageSelect);
+                    GameStatus = GameState.Select;
                     time = 0;
                 }
                 break;
