@@ -133,9 +133,14 @@ public class PlayTests
     [InlineData(10, 12, 17)]
     public void TheReplayStartsTheChosenTimeBeforeTheEnd(int replayTime, float from, float to)
     {
-        var output = AtStage(9, replayTime: replayTime).Start(ToFlight + "wait 24\nshow Player0(Clone)\n");
+        var output = AtStage(9, replayTime: replayTime).Start(ToFlight + "wait 24\nshow Player0(Clone)\nshow TrajectoryLine\n");
 
-        Assert.InRange(At(output, "Player0(Clone)").Single().z, from, to);
+        var machine = At(output, "Player0(Clone)").Single();
+        Assert.InRange(machine.z, from, to);
+        // The trail runs from where the replay started to the machine.
+        var trail = Regex.Match(output, "line \\([^)]*, ([-\\d.]+)\\) to \\([^)]*, ([-\\d.]+)\\)").Groups;
+        Assert.InRange(F(trail[1].Value), from, machine.z);
+        Assert.Equal(machine.z, F(trail[2].Value));
     }
 
     [Fact]

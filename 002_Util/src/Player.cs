@@ -51,6 +51,8 @@ public class Player : MonoBehaviour
     bool IsMouseButton;
 
     int replayCount, frameCount;
+    // The sample the replay starts from; the trail counts its points from there.
+    int replayStartCount;
     float time, frameRate;
     Vector3 defaultPointerPos;
 
@@ -158,13 +160,13 @@ public class Player : MonoBehaviour
                 transform.position = SingletonMonoBehaviour<GameController>.Instance.Replay.InputPlayerPos[replayCount];
                 transform.rotation = SingletonMonoBehaviour<GameController>.Instance.Replay.InputPlayerRot[replayCount];
 
-                // The trail grows for the first 500 samples. After that it keeps its length and
-                // scrolls, dropping the oldest point and appending the newest.
-                if (replayCount < 500)
+                // The trail grows for the first 500 samples of the replay. After that it keeps its
+                // length and scrolls, dropping the oldest point and appending the newest.
+                if (replayCount - replayStartCount < 500)
                 {
-                    SingletonMonoBehaviour<GameController>.Instance.TrajectoryLine.positionCount = replayCount + 1;
+                    SingletonMonoBehaviour<GameController>.Instance.TrajectoryLine.positionCount = replayCount - replayStartCount + 1;
                     //軌跡のラインの可視化
-                    SingletonMonoBehaviour<GameController>.Instance.TrajectoryLine.SetPosition(replayCount, BlueTrajectoryLine.transform.position);
+                    SingletonMonoBehaviour<GameController>.Instance.TrajectoryLine.SetPosition(replayCount - replayStartCount, BlueTrajectoryLine.transform.position);
                 }
                 else
                 {
@@ -186,6 +188,7 @@ public class Player : MonoBehaviour
                     replayCount = SingletonMonoBehaviour<GameController>.Instance.Replay.InputPlayerPos.Count - (int)(SingletonMonoBehaviour<AppData>.Instance.SaveData.ReplayTime * frameRate);
 
                     if (replayCount < 0 || replayCount == SingletonMonoBehaviour<GameController>.Instance.Replay.InputPlayerPos.Count) replayCount = 0;
+                    replayStartCount = replayCount;
                     SingletonMonoBehaviour<GameController>.Instance.GameStatus = GameController.GameState.ReplayInterval;
                 }
                 break;
@@ -281,6 +284,7 @@ public class Player : MonoBehaviour
                 }
 
                 if (replayCount < 0) replayCount = 0;
+                replayStartCount = replayCount;
             }
             // This runs for every non-checkpoint trigger in any state. Disabling all player
             // colliders afterwards stops further triggers.
