@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -29,6 +30,28 @@ public class CustomizeTests
 
         Assert.Equal("120", Values(output, "Speed").Last());
         Assert.Equal(1, new SaveData().PlayerModel);
+    }
+
+    [Fact]
+    public void ATurnStepIsKeptOnAPhoneThatWritesACommaForTheDecimalPoint()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            var phone = Phone.Returning(0, true, false, false);
+            phone.Start(Phone.ToMenu("Customize") + "tap TurnDownButton\nquit\n");
+
+            var output = phone.Start(Phone.ToMenu("Customize") + "texts\n");
+
+            Assert.Contains("TurnValueText: 2,9", output);
+            Assert.Equal(new float[] { 100, 3, 100, 2.9f }, new SaveData().MachineAbility[0]);
+            Assert.Empty(Host.Errors);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// プレーヤーポジションCSV読み込み用クラス
@@ -20,9 +21,9 @@ public class PlayerPosCsv
     public PlayerPosCsv(List<string> row)
     {
         stageNum = int.Parse(row[0]);
-        xPos = float.Parse(row[1]);
-        yPos = float.Parse(row[2]);
-        zPos = float.Parse(row[3]);
+        xPos = float.Parse(row[1], CultureInfo.InvariantCulture);
+        yPos = float.Parse(row[2], CultureInfo.InvariantCulture);
+        zPos = float.Parse(row[3], CultureInfo.InvariantCulture);
         scale = int.Parse(row[4]);
         // Only a value of exactly 1 enables the ray check; any other integer disables it.
         if(int.Parse(row[5]) == 1)

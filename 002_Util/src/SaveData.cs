@@ -569,7 +569,7 @@ public class SaveData
                         string[] modelAbility = machineAbilityRow[i].Split(' ');
                         for (int j = 0; j < 2 * abilityCount; ++j)
                         {
-                            oneModelAbility.Add(float.Parse(modelAbility[j]));
+                            oneModelAbility.Add(float.Parse(modelAbility[j], System.Globalization.CultureInfo.InvariantCulture));
                         }
                     }
                     machineAbility.Add(oneModelAbility);
@@ -592,11 +592,11 @@ public class SaveData
                         // exactly 4 entries.
                         if (j == 2 * abilityCount - 1)
                         {
-                            saveDataSb.Append(oneModelAbility[j].ToString());
+                            saveDataSb.Append(oneModelAbility[j].ToString(System.Globalization.CultureInfo.InvariantCulture));
                         }
                         else
                         {
-                            saveDataSb.Append(oneModelAbility[j].ToString() + ' ');
+                            saveDataSb.Append(oneModelAbility[j].ToString(System.Globalization.CultureInfo.InvariantCulture) + ' ');
                         }
                     }
                     // No comma after the last model, so splitting on ',' gives exactly modelCount
