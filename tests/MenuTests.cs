@@ -21,6 +21,15 @@ public class MenuTests
     }
 
     [Fact]
+    public void InVRTheMenuAndTheScreenItOpensArePlacedInTheWorld()
+    {
+        var output = Phone.Returning(0, true, false, false).Start(Phone.ToStageSelect + Phone.InVR
+            + "tap MenuButton\ntap Help\nwait 1\nshow MenuCanvas\nshow HelpCanvas\n");
+
+        Assert.Equal(new[] { "WorldSpace", "WorldSpace" }, Regex.Matches(output, "canvas (\\w+)").Select(m => m.Groups[1].Value));
+    }
+
+    [Fact]
     public void TheControllerConnectsWhenInReachAndShowsItsBattery()
     {
         var output = Phone.Returning(0, true, false, false).Start(Phone.ToStageSelect

@@ -16,7 +16,7 @@ public class MenuController : MonoBehaviour
             {
                 RectTransform rect = MyCanvas.GetComponent<RectTransform>();
 
-                MyCanvas.renderMode = RenderMode.ScreenSpaceCamera;
+                MyCanvas.renderMode = RenderMode.WorldSpace;
                 // Same scale, depth and size as MenuInfo's VR canvas constants, so both canvases
                 // line up.
                 rect.transform.localScale = new Vector3(0.1539601f, 0.1539601f, 0.1539601f);

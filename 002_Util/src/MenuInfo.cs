@@ -296,7 +296,7 @@ public class MenuInfo : Util.Singleton.SingletonMonoBehaviour<MenuInfo>, IButton
 
         if (Util.Singleton.SingletonMonoBehaviour<AppData>.Instance.SaveData.IsVR)
         {
-            DontDestroyCanvas.renderMode = RenderMode.ScreenSpaceCamera;
+            DontDestroyCanvas.renderMode = RenderMode.WorldSpace;
             DontDestroyCanvas.transform.position = new Vector3(0, 0, CanvasPos);
             DontDestroyCanvas.transform.localScale = new Vector3(CanvasScale, CanvasScale, CanvasScale);
             DontDestroyCanvas.GetComponent<RectTransform>().sizeDelta = new Vector2(CanvasWidth, CanvasHeight);
