@@ -40,9 +40,9 @@ public class ChangeColor : MonoBehaviour
                 {
                     material = SingletonMonoBehaviour<MenuInfo>.Instance.StageMaterial[Random.Range(0, SingletonMonoBehaviour<MenuInfo>.Instance.StageMaterial.Length - 1)];
                 }
-                // Only the first material slot is replaced here, so each pass overwrites the
-                // previous pick.
-                meshRenderer.material = material;
+                // Each slot gets its own pick.
+                temp[i] = material;
+                meshRenderer.materials = temp;
             }
         }
     }
