@@ -20,6 +20,31 @@ public class SmallPartsTests
     }
 
     [Fact]
+    public void AShadowedGaugeThatFallsTellsItsCallerOnceWhenItIsDone()
+    {
+        Host.Reset();
+        var gauge = new GameObject("Gauge", typeof(RectTransform)).AddComponent<Util.Guage.LineGauge>();
+        var segment = new GameObject("Segment", typeof(RectTransform), typeof(UnityEngine.UI.Image)).AddComponent<GaugeImage>();
+        ((RectTransform)segment.transform).sizeDelta = new Vector2(200, 20);
+        segment.ValueImage = segment.GetComponent<UnityEngine.UI.Image>();
+        segment.DamegeShadow = new GameObject("Damage", typeof(UnityEngine.UI.Image)).GetComponent<UnityEngine.UI.Image>();
+        segment.HealShadow = new GameObject("Heal", typeof(UnityEngine.UI.Image)).GetComponent<UnityEngine.UI.Image>();
+        gauge.GuageImages = new List<GaugeImage> { segment };
+        gauge.SetColorBoundaryList(new Util.Guage.ColorBoundary[0]);
+        gauge.OnShadow = true;
+        gauge.Init(100, 100);
+        var completed = new List<float>();
+        gauge.OnComplete = completed.Add;
+
+        gauge.SetValue(40);
+        Host.Seconds(5);
+
+        Assert.Equal(new[] { 40f }, completed);
+        Assert.Equal(0.4f, segment.ValueImage.fillAmount, 3);
+        Assert.Equal(0.4f, segment.DamegeShadow.fillAmount, 3);
+    }
+
+    [Fact]
     public void TheHorizonGuideInFlightFacesTheCameraAndTurnsItsImageWithTheView()
     {
         var output = Phone.Returning(0, true, false, false).Start(Phone.ToStageSelect

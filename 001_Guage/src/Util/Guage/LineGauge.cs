@@ -260,6 +260,8 @@ namespace Util.Guage {
 						var guageHash = (Hashtable)defaultHash.Clone();
 						var damegeHash = (Hashtable)defaultDelayHash.Clone();
 						var healHash = (Hashtable)defaultHash.Clone();
+						// The bar's tween alone tells of the completion.
+						healHash.Remove("oncomplete");
 
 						guageHash.Add("onUpdate", "updateFillAmountActionGuageValue");
 						damegeHash.Add("onUpdate", "updateFillAmountActionDamegeShadow");
