@@ -93,7 +93,9 @@ namespace Util.Guage {
 				if(this.damegeShadowColor != value) {
 					this.damegeShadowColor = value;
 					foreach(GaugeImage image in this.GuageImages) {
-						image.DamegeShadow.color = value;
+						if(image.DamegeShadow != null) {
+							image.DamegeShadow.color = value;
+						}
 					}
 				}
 			}
@@ -104,7 +106,9 @@ namespace Util.Guage {
 				if(this.healShadowColor != value) {
 					this.healShadowColor = value;
 					foreach(GaugeImage image in this.GuageImages) {
-						image.HealShadow.color = value;
+						if(image.HealShadow != null) {
+							image.HealShadow.color = value;
+						}
 					}
 				}
 			}
@@ -114,7 +118,9 @@ namespace Util.Guage {
 			set {
 				if(this.bgColor != value) {
 					this.bgColor = value;
-					this.BGImage.color = value;
+					if(this.BGImage != null) {
+						this.BGImage.color = value;
+					}
 				}
 			}
 		}
@@ -366,10 +372,10 @@ namespace Util.Guage {
 			for(int i = 0; i < this.GuageImages.Count; i++) {
 				if(this.GuageImages[i].DamegeShadow != null) {
 					this.GuageImages[i].DamegeShadow.fillAmount = this.GuageImages[i].ValueLength < value ? 1 : value / this.GuageImages[i].ValueLength;
-					// The remaining length is only reduced on segments that have a shadow image,
-					// so the shadow fill skips segments without one.
-					value = Mathf.Max(0, value - this.GuageImages[i].ValueLength);
 				}
+				// The remaining length is reduced on every segment, as on the bar, so each shadow
+				// lines up with its own segment even where an earlier one has no shadow image.
+				value = Mathf.Max(0, value - this.GuageImages[i].ValueLength);
 			}
 		}
 
@@ -378,8 +384,8 @@ namespace Util.Guage {
 			for(int i = 0; i < this.GuageImages.Count; i++) {
 				if(this.GuageImages[i].HealShadow != null) {
 					this.GuageImages[i].HealShadow.fillAmount = this.GuageImages[i].ValueLength < value ? 1 : value / this.GuageImages[i].ValueLength;
-					value = Mathf.Max(0, value - this.GuageImages[i].ValueLength);
 				}
+				value = Mathf.Max(0, value - this.GuageImages[i].ValueLength);
 			}
 		}
 
