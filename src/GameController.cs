@@ -7,7 +7,7 @@ using System.Collections.Generic;
 using Util.Singleton;
 using Util.Guage;
 
-public class GameController : SingletonMonoBehaviour<GameController> , IButtonInvokable, _IButtonInvokable
+public class GameController : SingletonMonoBehaviour<GameController> , IButtonInvokable, IButtonInvokable3D
 {
     [SerializeField] private List<MaterialList> _materialList = new List<MaterialList>();
 

@@ -69,7 +69,7 @@ public class VRController : SingletonMonoBehaviour<VRController>
     public GameState GameStatus { get; set; }
     public readonly List<IButtonInvokable> UpProcesses = new List<IButtonInvokable>(); //レイキャストが当たった対象のボタン押下時の処理
     public readonly List<IButtonInvokabelDown> DownProcesses = new List<IButtonInvokabelDown>(); //レイキャストが当たった対象のボタン押下時の処理
-    public readonly List<_IButtonInvokable> Processes3D = new List<_IButtonInvokable>(); //レイキャストが当たった対象のボタン押下時の処理
+    public readonly List<IButtonInvokable3D> Processes3D = new List<IButtonInvokable3D>(); //レイキャストが当たった対象のボタン押下時の処理
     public Text CheckText;
     private Ray cameraRay = new Ray();
 
@@ -115,7 +115,7 @@ public class VRController : SingletonMonoBehaviour<VRController>
                 //カメラから伸びるレイ
                 Physics.Raycast(cameraRay, out hit3D, 500,
                     LayerMask.GetMask(GameController.Layer.UI.ToString()));
-                foreach(_IButtonInvokable process in Processes3D)
+                foreach(IButtonInvokable3D process in Processes3D)
                 {
                     process.HitInvoke3D(hit3D);
                 }

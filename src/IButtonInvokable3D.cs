@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// VRのレイが3Dのボタンに当たってトリガーを離した時の処理
 /// </summary>
-public interface _IButtonInvokable
+public interface IButtonInvokable3D
 {
     void HitInvoke3D(RaycastHit hit);
 }
