@@ -9,21 +9,21 @@ public class ChangeColor : MonoBehaviour
     {
 
         var meshRenderer = GetComponent<MeshRenderer>();
-        var temp = meshRenderer.materials;
+        var materials = meshRenderer.materials;
         if (isWhite)
         {
             // Every slot gets the same white material; the assignment is repeated on each pass.
-            for (int i = 0; i < temp.Length; i++)
+            for (int i = 0; i < materials.Length; i++)
             {
                 if (StageManager.isSelectScene)
                 {
-                    temp[i] = SingletonMonoBehaviour<MenuInfo>.Instance.TransStageMaterial[SingletonMonoBehaviour<MenuInfo>.Instance.TransStageMaterial.Length - 1];
+                    materials[i] = SingletonMonoBehaviour<MenuInfo>.Instance.TransStageMaterial[SingletonMonoBehaviour<MenuInfo>.Instance.TransStageMaterial.Length - 1];
                 }
                 else
                 {
-                    temp[i] = SingletonMonoBehaviour<MenuInfo>.Instance.StageMaterial[SingletonMonoBehaviour<MenuInfo>.Instance.StageMaterial.Length - 1];
+                    materials[i] = SingletonMonoBehaviour<MenuInfo>.Instance.StageMaterial[SingletonMonoBehaviour<MenuInfo>.Instance.StageMaterial.Length - 1];
                 }
-                meshRenderer.materials = temp;
+                meshRenderer.materials = materials;
             }
         }
         else
@@ -41,8 +41,8 @@ public class ChangeColor : MonoBehaviour
                     material = SingletonMonoBehaviour<MenuInfo>.Instance.StageMaterial[Random.Range(0, SingletonMonoBehaviour<MenuInfo>.Instance.StageMaterial.Length - 1)];
                 }
                 // Each slot gets its own pick.
-                temp[i] = material;
-                meshRenderer.materials = temp;
+                materials[i] = material;
+                meshRenderer.materials = materials;
             }
         }
     }

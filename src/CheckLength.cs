@@ -54,7 +54,7 @@ public class CheckLength : MonoBehaviour
         // Courses whose reference checkpoint is 100 or more away are never chosen; if every course
         // is that far away, NearCourseNum stays as it was.
         float min = 100;
-        float l = 0;
+        float distance = 0;
         for (int i = 0; i < CourseList.Count; i++)
         {
 
@@ -62,15 +62,15 @@ public class CheckLength : MonoBehaviour
             // before any has been passed.
             if (CheckPointNum[i] - 1 < 0)
             {
-                l = Vector3.Distance(position, CourseList[i].CheckPoint[CheckPointNum[i]].position);
+                distance = Vector3.Distance(position, CourseList[i].CheckPoint[CheckPointNum[i]].position);
             }
             else
             {
-                l = Vector3.Distance(position, CourseList[i].CheckPoint[CheckPointNum[i] - 1].position);
+                distance = Vector3.Distance(position, CourseList[i].CheckPoint[CheckPointNum[i] - 1].position);
             }
-            if (min > l)
+            if (min > distance)
             {
-                min = l;
+                min = distance;
                 NearCourseNum = i;
             }
         }

@@ -19,7 +19,7 @@ public class CreateStage : MonoBehaviour
         CreateStage create = new CreateStage();
         for (int i = 0; i < create.Count; i++)
         {
-            GameObject g = GameObject.Instantiate(create.Cube);
+            GameObject cube = GameObject.Instantiate(create.Cube);
 
             Vector3 pos;
             // Redraws the position until it is at least 1 unit from the player, inside a 9-unit
@@ -32,7 +32,7 @@ public class CreateStage : MonoBehaviour
 
             } while (Vector3.Distance(pos, create.Player.position) < 1);
 
-            g.transform.position = pos;
+            cube.transform.position = pos;
         }
     }
 }

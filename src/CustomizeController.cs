@@ -338,16 +338,16 @@ public class CustomizeController : MonoBehaviour,IButtonInvokable,IButtonInvokab
         }
         else
         {
-            // temp here is the same list object that machineData refers to.
-            var temp = SingletonMonoBehaviour<AppData>.Instance.SaveData.MachineAbility;
-            if (temp[productIndex][(int)MenuInfo.StatusEnum.Speed + 2] > 1)
+            // machineAbility here is the same list object that machineData refers to.
+            var machineAbility = SingletonMonoBehaviour<AppData>.Instance.SaveData.MachineAbility;
+            if (machineAbility[productIndex][(int)MenuInfo.StatusEnum.Speed + 2] > minSpeed)
             {
-                temp[productIndex][(int)MenuInfo.StatusEnum.Speed + 2]--;
+                machineAbility[productIndex][(int)MenuInfo.StatusEnum.Speed + 2]--;
                 SingletonMonoBehaviour<SoundManager>.Instance.PlaySE(SE.SE_UI_04);
-                SingletonMonoBehaviour<AppData>.Instance.SaveData.MachineAbility = temp;
-                instanceGuage[(int)(MenuInfo.StatusEnum.Speed)].GetComponent<LineGauge>().AddValue(-1);
-                SpeedValueText.text = temp[productIndex][(int)MenuInfo.StatusEnum.Speed + 2].ToString();
-                if (temp[productIndex][(int)MenuInfo.StatusEnum.Speed + 2] == 1)
+                SingletonMonoBehaviour<AppData>.Instance.SaveData.MachineAbility = machineAbility;
+                instanceGuage[(int)(MenuInfo.StatusEnum.Speed)].GetComponent<LineGauge>().AddValue(-minSpeed);
+                SpeedValueText.text = machineAbility[productIndex][(int)MenuInfo.StatusEnum.Speed + 2].ToString();
+                if (machineAbility[productIndex][(int)MenuInfo.StatusEnum.Speed + 2] == minSpeed)
                 {
                     SpeedDownButton.interactable = false;
                 }
@@ -402,17 +402,17 @@ public class CustomizeController : MonoBehaviour,IButtonInvokable,IButtonInvokab
         }
         else
         {
-            var temp = SingletonMonoBehaviour<AppData>.Instance.SaveData.MachineAbility;
-            if (temp[productIndex][(int)MenuInfo.StatusEnum.Turn + 2] > minTurn)
+            var machineAbility = SingletonMonoBehaviour<AppData>.Instance.SaveData.MachineAbility;
+            if (machineAbility[productIndex][(int)MenuInfo.StatusEnum.Turn + 2] > minTurn)
             {
-                temp[productIndex][(int)MenuInfo.StatusEnum.Turn + 2] -= minTurn ;
-                temp[productIndex][(int)MenuInfo.StatusEnum.Turn + 2] = (float)Math.Round(temp[productIndex][(int)MenuInfo.StatusEnum.Turn + 2], 1);
+                machineAbility[productIndex][(int)MenuInfo.StatusEnum.Turn + 2] -= minTurn ;
+                machineAbility[productIndex][(int)MenuInfo.StatusEnum.Turn + 2] = (float)Math.Round(machineAbility[productIndex][(int)MenuInfo.StatusEnum.Turn + 2], 1);
                 SingletonMonoBehaviour<SoundManager>.Instance.PlaySE(SE.SE_UI_04);
-                SingletonMonoBehaviour<AppData>.Instance.SaveData.MachineAbility = temp;
-                instanceGuage[(int)(MenuInfo.StatusEnum.Turn)].GetComponent<LineGauge>().AddValue(-0.1f);
-                TurnValueText.text = temp[productIndex][(int)MenuInfo.StatusEnum.Turn + 2].ToString();
+                SingletonMonoBehaviour<AppData>.Instance.SaveData.MachineAbility = machineAbility;
+                instanceGuage[(int)(MenuInfo.StatusEnum.Turn)].GetComponent<LineGauge>().AddValue(-minTurn);
+                TurnValueText.text = machineAbility[productIndex][(int)MenuInfo.StatusEnum.Turn + 2].ToString();
                 // This exact comparison also depends on the rounding above.
-                if (temp[productIndex][(int)MenuInfo.StatusEnum.Turn + 2] == minTurn)
+                if (machineAbility[productIndex][(int)MenuInfo.StatusEnum.Turn + 2] == minTurn)
                 {
                     TurnDownButton.interactable = false;
                 }

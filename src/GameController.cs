@@ -148,7 +148,7 @@ public class GameController : SingletonMonoBehaviour<GameController> , IButtonIn
     private int minute;
     private int second;
 
-    private List<Vector3> rayDistance = new List<Vector3>();
+    private List<Vector3> rayDirections = new List<Vector3>();
 
     public Vector3[] lineList = new Vector3[ListLength];
     public readonly Dictionary<GameState, Action> OnStateChange = new Dictionary<GameState, Action>();
@@ -268,7 +268,7 @@ public class GameController : SingletonMonoBehaviour<GameController> , IButtonIn
 
         // These six directions are fixed at spawn from the player's starting orientation. The
         // crash raycast uses them even if the player has turned since.
-        rayDistance = new List<Vector3>()
+        rayDirections = new List<Vector3>()
         {
             InstancePlayer.transform.up,
             -InstancePlayer.transform.up,
@@ -331,11 +331,11 @@ public class GameController : SingletonMonoBehaviour<GameController> , IButtonIn
             ControllerSphere.SetActive(false);
             PanelChengeButton.SetActive(true);
 
-            List<int> playIntNum = SingletonMonoBehaviour<AppData>.Instance.SaveData.PlayNum;
+            List<int> playNum = SingletonMonoBehaviour<AppData>.Instance.SaveData.PlayNum;
             // The play count goes up before either branch, so the clear-rate division below always
             // has a play count of at least 1 for this stage.
-            playIntNum[SingletonMonoBehaviour<AppData>.Instance.SaveData.NowStage - 1]++;
-            SingletonMonoBehaviour<AppData>.Instance.SaveData.PlayNum = playIntNum;
+            playNum[SingletonMonoBehaviour<AppData>.Instance.SaveData.NowStage - 1]++;
+            SingletonMonoBehaviour<AppData>.Instance.SaveData.PlayNum = playNum;
 
             minute = (int)elapsedTime / 60;
             second = (int)elapsedTime % 60;
@@ -380,9 +380,9 @@ public class GameController : SingletonMonoBehaviour<GameController> , IButtonIn
                     isClear = true;
                     FinishAnim.enabled = true;
 
-                    List<int> clearIntNum = SingletonMonoBehaviour<AppData>.Instance.SaveData.ClearNum;
-                    clearIntNum[SingletonMonoBehaviour<AppData>.Instance.SaveData.NowStage - 1]++;
-                    SingletonMonoBehaviour<AppData>.Instance.SaveData.ClearNum = clearIntNum;
+                    List<int> clearNum = SingletonMonoBehaviour<AppData>.Instance.SaveData.ClearNum;
+                    clearNum[SingletonMonoBehaviour<AppData>.Instance.SaveData.NowStage - 1]++;
+                    SingletonMonoBehaviour<AppData>.Instance.SaveData.ClearNum = clearNum;
 
                     TimeText.text = string.Format("{0}:{1}", minute, second);
 
@@ -393,25 +393,22 @@ public class GameController : SingletonMonoBehaviour<GameController> , IButtonIn
                     // stage. Later clears only add to the clear count.
                     if (!SingletonMonoBehaviour<AppData>.Instance.SaveData.ClearInfo[SingletonMonoBehaviour<AppData>.Instance.SaveData.NowStage - 1])
                     {
-                        List<bool> data;
-                        data = SingletonMonoBehaviour<AppData>.Instance.SaveData.ClearInfo;
-                        data[SingletonMonoBehaviour<AppData>.Instance.SaveData.NowStage - 1] = true;
-                        SingletonMonoBehaviour<AppData>.Instance.SaveData.ClearInfo = data;
+                        List<bool> clearInfo = SingletonMonoBehaviour<AppData>.Instance.SaveData.ClearInfo;
+                        clearInfo[SingletonMonoBehaviour<AppData>.Instance.SaveData.NowStage - 1] = true;
+                        SingletonMonoBehaviour<AppData>.Instance.SaveData.ClearInfo = clearInfo;
 
-                        List<bool> data2;
-                        List<bool> Newdata;
-                        data2 = SingletonMonoBehaviour<AppData>.Instance.SaveData.StageReleaseInfo;
-                        Newdata = SingletonMonoBehaviour<AppData>.Instance.SaveData.NewStageInfo;
+                        List<bool> stageReleaseInfo = SingletonMonoBehaviour<AppData>.Instance.SaveData.StageReleaseInfo;
+                        List<bool> newStageInfo = SingletonMonoBehaviour<AppData>.Instance.SaveData.NewStageInfo;
                         // NowStage is 1-based, so as an index it points at the next stage. On the
                         // last stage it equals Count and would go past the list, so nothing is
                         // unlocked.
-                        if (SingletonMonoBehaviour<AppData>.Instance.SaveData.NowStage != data2.Count)
+                        if (SingletonMonoBehaviour<AppData>.Instance.SaveData.NowStage != stageReleaseInfo.Count)
                         {
-                            data2[SingletonMonoBehaviour<AppData>.Instance.SaveData.NowStage] = true;
-                            Newdata[SingletonMonoBehaviour<AppData>.Instance.SaveData.NowStage] = true;
+                            stageReleaseInfo[SingletonMonoBehaviour<AppData>.Instance.SaveData.NowStage] = true;
+                            newStageInfo[SingletonMonoBehaviour<AppData>.Instance.SaveData.NowStage] = true;
                         }
-                        SingletonMonoBehaviour<AppData>.Instance.SaveData.StageReleaseInfo = data2;
-                        SingletonMonoBehaviour<AppData>.Instance.SaveData.NewStageInfo = Newdata;
+                        SingletonMonoBehaviour<AppData>.Instance.SaveData.StageReleaseInfo = stageReleaseInfo;
+                        SingletonMonoBehaviour<AppData>.Instance.SaveData.NewStageInfo = newStageInfo;
                         SingletonMonoBehaviour<MenuInfo>.Instance.SetReleaseData();
                     }
                     break;
@@ -431,17 +428,17 @@ public class GameController : SingletonMonoBehaviour<GameController> , IButtonIn
                     if (SingletonMonoBehaviour<AppData>.Instance.PlayerPosDatas[stageNum].isCheckRay)
                     {
                         goalDistance = Goal.lossyScale.x;
-                        int kabe = LayerMask.GetMask("CheckDistance");
-                        RaycastHit ray;
+                        int checkDistanceMask = LayerMask.GetMask("CheckDistance");
+                        RaycastHit hit;
                         float distance = 1000;
-                        foreach (var item in rayDistance)
+                        foreach (var direction in rayDirections)
                         {
-                            Physics.Raycast(InstancePlayer.transform.position, item, out ray, 30, kabe);
-                            // A ray that hits nothing leaves ray.distance at 0, so the non-zero
+                            Physics.Raycast(InstancePlayer.transform.position, direction, out hit, rayLength, checkDistanceMask);
+                            // A ray that hits nothing leaves hit.distance at 0, so the non-zero
                             // test keeps misses from winning as the nearest hit.
-                            if (distance > ray.distance && ray.distance != 0)
+                            if (distance > hit.distance && hit.distance != 0)
                             {
-                                distance = ray.distance;
+                                distance = hit.distance;
                             }
                         }
 
@@ -455,25 +452,25 @@ public class GameController : SingletonMonoBehaviour<GameController> , IButtonIn
                     else
                     {
                         CheckLength.UpdateCourse(InstancePlayer.transform.position);
-                        float enemyDist = 0;
+                        float checkPointDistance = 0;
                         // Checkpoint index 0 has no previous checkpoint to measure from, so the
                         // distance is taken from the last stored length minus the gap to
                         // checkpoint 0.
                         if (CheckLength.CheckPointNum[CheckLength.NearCourseNum] == 0)
                         {
-                            enemyDist = CheckLength.StageLength[CheckLength.NearCourseNum][CheckLength.StageLength[CheckLength.NearCourseNum].Count - 1] -
+                            checkPointDistance = CheckLength.StageLength[CheckLength.NearCourseNum][CheckLength.StageLength[CheckLength.NearCourseNum].Count - 1] -
                            Vector3.Distance(InstancePlayer.transform.position, CheckLength.CourseList[CheckLength.NearCourseNum].CheckPoint[CheckLength.CheckPointNum[CheckLength.NearCourseNum]].position);
                         }
                         else
                         {
-                            enemyDist = Vector3.Distance(InstancePlayer.transform.position, CheckLength.CourseList[CheckLength.NearCourseNum].CheckPoint[CheckLength.CheckPointNum[CheckLength.NearCourseNum] - 1].position);
+                            checkPointDistance = Vector3.Distance(InstancePlayer.transform.position, CheckLength.CourseList[CheckLength.NearCourseNum].CheckPoint[CheckLength.CheckPointNum[CheckLength.NearCourseNum] - 1].position);
                         }
                         // Rate is the share of the course already covered: total length at index
                         // 0, minus what remains (the stored length at the current checkpoint less
                         // the player's distance from the last checkpoint), over the total.
                         // Example: total 100, remaining table value 40, 10 past the checkpoint
                         // gives (100 - 30) / 100 * 100 = 70.
-                        rate = (int)(((CheckLength.StageLength[CheckLength.NearCourseNum][0] - (CheckLength.StageLength[CheckLength.NearCourseNum][CheckLength.CheckPointNum[CheckLength.NearCourseNum]] - enemyDist))
+                        rate = (int)(((CheckLength.StageLength[CheckLength.NearCourseNum][0] - (CheckLength.StageLength[CheckLength.NearCourseNum][CheckLength.CheckPointNum[CheckLength.NearCourseNum]] - checkPointDistance))
                             / CheckLength.StageLength[CheckLength.NearCourseNum][0]) * 100);
                     }
                     // A crash never shows as full clear, so the failed gauge tops out at 99 and

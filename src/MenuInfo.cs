@@ -436,15 +436,15 @@ public class MenuInfo : Util.Singleton.SingletonMonoBehaviour<MenuInfo>, IButton
     {
         // Slots 0/1 and 2/3 all start from the master Speed and Turn values for this machine;
         // index must be in range of both lists.
-        List<List<float>> tmpList = Util.Singleton.SingletonMonoBehaviour<AppData>.Instance.SaveData.MachineAbility;
+        List<List<float>> machineAbility = Util.Singleton.SingletonMonoBehaviour<AppData>.Instance.SaveData.MachineAbility;
 
-        tmpList[index][(int)StatusEnum.Speed] = Util.Singleton.SingletonMonoBehaviour<AppData>.Instance.MachineInfoDatas[index].Speed;
-        tmpList[index][(int)StatusEnum.Turn] = Util.Singleton.SingletonMonoBehaviour<AppData>.Instance.MachineInfoDatas[index].Turn;
-        tmpList[index][2] = Util.Singleton.SingletonMonoBehaviour<AppData>.Instance.MachineInfoDatas[index].Speed;
-        tmpList[index][3] = Util.Singleton.SingletonMonoBehaviour<AppData>.Instance.MachineInfoDatas[index].Turn;
+        machineAbility[index][(int)StatusEnum.Speed] = Util.Singleton.SingletonMonoBehaviour<AppData>.Instance.MachineInfoDatas[index].Speed;
+        machineAbility[index][(int)StatusEnum.Turn] = Util.Singleton.SingletonMonoBehaviour<AppData>.Instance.MachineInfoDatas[index].Turn;
+        machineAbility[index][2] = Util.Singleton.SingletonMonoBehaviour<AppData>.Instance.MachineInfoDatas[index].Speed;
+        machineAbility[index][3] = Util.Singleton.SingletonMonoBehaviour<AppData>.Instance.MachineInfoDatas[index].Turn;
 
         // The list reference is written back to the save data, and then PlayerPrefs are flushed.
-        Util.Singleton.SingletonMonoBehaviour<AppData>.Instance.SaveData.MachineAbility = tmpList;
+        Util.Singleton.SingletonMonoBehaviour<AppData>.Instance.SaveData.MachineAbility = machineAbility;
 
         PlayerPrefs.Save();
     }
@@ -584,16 +584,16 @@ public class MenuInfo : Util.Singleton.SingletonMonoBehaviour<MenuInfo>, IButton
         // RectTransform must have the matching collider.
         if (Util.Singleton.SingletonMonoBehaviour<VRController>.Instance.GameStatus == VRController.GameState.Game)
         {
-            foreach (RectTransform i in objectSize)
+            foreach (RectTransform rectTransform in objectSize)
             {
-                i.GetComponent<BoxCollider>().size = new Vector3(i.rect.width, i.rect.height, 0);
+                rectTransform.GetComponent<BoxCollider>().size = new Vector3(rectTransform.rect.width, rectTransform.rect.height, 0);
             }
         }
         else
         {
-            foreach (RectTransform i in objectSize)
+            foreach (RectTransform rectTransform in objectSize)
             {
-                i.GetComponent<BoxCollider2D>().size = new Vector2(i.rect.width, i.rect.height);
+                rectTransform.GetComponent<BoxCollider2D>().size = new Vector2(rectTransform.rect.width, rectTransform.rect.height);
             }
         }
     }
@@ -636,9 +636,9 @@ public class MenuInfo : Util.Singleton.SingletonMonoBehaviour<MenuInfo>, IButton
     {
         // productNum and the flags are fields that are never reset at the start, so this check is
         // only meaningful on the first call.
-        foreach (var i in Util.Singleton.SingletonMonoBehaviour<AppData>.Instance.SaveData.SpeedLevel)
+        foreach (var level in Util.Singleton.SingletonMonoBehaviour<AppData>.Instance.SaveData.SpeedLevel)
         {
-            if (i != Util.Singleton.SingletonMonoBehaviour<AppData>.Instance.LevelDatas[productNum].Count)
+            if (level != Util.Singleton.SingletonMonoBehaviour<AppData>.Instance.LevelDatas[productNum].Count)
             {
                 isCheck = false;
                 isSoldOut = false;
@@ -652,9 +652,9 @@ public class MenuInfo : Util.Singleton.SingletonMonoBehaviour<MenuInfo>, IButton
         if (isCheck == true)
         {
             productNum = 0;
-            foreach (var i in Util.Singleton.SingletonMonoBehaviour<AppData>.Instance.SaveData.TurnLevel)
+            foreach (var level in Util.Singleton.SingletonMonoBehaviour<AppData>.Instance.SaveData.TurnLevel)
             {
-                if (i != Util.Singleton.SingletonMonoBehaviour<AppData>.Instance.LevelDatas[productNum].Count)
+                if (level != Util.Singleton.SingletonMonoBehaviour<AppData>.Instance.LevelDatas[productNum].Count)
                 {
                     isSoldOut = false;
                     Util.Singleton.SingletonMonoBehaviour<AppData>.Instance.SaveData.IsSoldOut = false;

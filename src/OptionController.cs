@@ -356,18 +356,18 @@ public class OptionController : MonoBehaviour, IButtonInvokable, IButtonInvokabe
             }
 
             //角度によって変化を入れる
-            var result1 = ((beforeRotY - VolumeBGM.transform.position.x) * correctionSlider) + sliderWidth / 2;
+            var bgmPosition = ((beforeRotY - VolumeBGM.transform.position.x) * correctionSlider) + sliderWidth / 2;
 
             //スライダー格納する
-            var result2 = result1 / sliderWidth;
+            var bgmValue = bgmPosition / sliderWidth;
 
             //最大値チェック
-            if (result2 > VolumeBGM.maxValue) {
-                result2 = VolumeBGM.maxValue;
-            } else if (result2 < VolumeBGM.minValue) {
-                result2 = VolumeBGM.minValue;
+            if (bgmValue > VolumeBGM.maxValue) {
+                bgmValue = VolumeBGM.maxValue;
+            } else if (bgmValue < VolumeBGM.minValue) {
+                bgmValue = VolumeBGM.minValue;
             }
-            VolumeBGM.value = result2;
+            VolumeBGM.value = bgmValue;
             // Releasing the trigger ends the drag. The release path through OnUp then saves the
             // prefs.
             if (VvrController.TriggerUp()) {
@@ -390,17 +390,17 @@ public class OptionController : MonoBehaviour, IButtonInvokable, IButtonInvokabe
             }
 
             //角度によって変化を入れる
-            var result1 = ((beforeRotY - VolumeSE.transform.position.x) * correctionSlider) + sliderWidth / 2;
+            var sePosition = ((beforeRotY - VolumeSE.transform.position.x) * correctionSlider) + sliderWidth / 2;
 
             //スライダー格納する
-            var result2 = result1 / sliderWidth;
+            var seValue = sePosition / sliderWidth;
             //最大値チェック
-            if (result2 > VolumeSE.maxValue) {
-                result2 = VolumeSE.maxValue;
-            } else if (result2 < VolumeSE.minValue) {
-                result2 = VolumeSE.minValue;
+            if (seValue > VolumeSE.maxValue) {
+                seValue = VolumeSE.maxValue;
+            } else if (seValue < VolumeSE.minValue) {
+                seValue = VolumeSE.minValue;
             }
-            VolumeSE.value = result2;
+            VolumeSE.value = seValue;
             if (VvrController.TriggerUp()) {
                 OnUp();
             }
@@ -510,21 +510,21 @@ public class OptionController : MonoBehaviour, IButtonInvokable, IButtonInvokabe
                     beforeRotY = hit.point.x;
 
                     //角度によって変化を入れる
-                    var result11 = ((beforeRotY - this.VolumeBGM.transform.position.x) * correctionSlider) + sliderWidth / 2;
+                    var bgmPosition = ((beforeRotY - this.VolumeBGM.transform.position.x) * correctionSlider) + sliderWidth / 2;
 
                     //スライダー格納する
-                    var result12 = result11 / sliderWidth;
+                    var bgmValue = bgmPosition / sliderWidth;
 
                     //最大値チェック
-                    if (result12 > this.VolumeBGM.maxValue) {
-                        result12 = this.VolumeBGM.maxValue;
-                    } else if (result12 < this.VolumeBGM.minValue) {
-                        result12 = this.VolumeBGM.minValue;
+                    if (bgmValue > this.VolumeBGM.maxValue) {
+                        bgmValue = this.VolumeBGM.maxValue;
+                    } else if (bgmValue < this.VolumeBGM.minValue) {
+                        bgmValue = this.VolumeBGM.minValue;
                     }
-                    VolumeBGM.value = result12;
+                    VolumeBGM.value = bgmValue;
                     //スライダー推し始めた時用
                     isClickBGM = true;
-                    Debug.Log($"{result11} {result12} {hit.point}");
+                    Debug.Log($"{bgmPosition} {bgmValue} {hit.point}");
                     break;
                 //SE変更
                 case "SESlider":
@@ -532,18 +532,18 @@ public class OptionController : MonoBehaviour, IButtonInvokable, IButtonInvokabe
                     beforeRotY = hit.point.x;
 
                     //角度によって変化を入れる
-                    var result21 = ((beforeRotY - this.VolumeSE.transform.position.x) * correctionSlider) + sliderWidth / 2;
+                    var sePosition = ((beforeRotY - this.VolumeSE.transform.position.x) * correctionSlider) + sliderWidth / 2;
 
                     //スライダー格納する
-                    var result22 = result21 / sliderWidth;
+                    var seValue = sePosition / sliderWidth;
 
                     //最大値チェック
-                    if (result22 > VolumeSE.maxValue) {
-                        result22 = VolumeSE.maxValue;
-                    } else if (result22 < VolumeSE.minValue) {
-                        result22 = VolumeSE.minValue;
+                    if (seValue > VolumeSE.maxValue) {
+                        seValue = VolumeSE.maxValue;
+                    } else if (seValue < VolumeSE.minValue) {
+                        seValue = VolumeSE.minValue;
                     }
-                    VolumeSE.value = result22;
+                    VolumeSE.value = seValue;
                     //スライダー推し始めた時用
                     isClickSE = true;
                     break;

@@ -120,10 +120,10 @@ public class Player : MonoBehaviour
                 Direction = Rigid.velocity.normalized;
                 if (isClick)
                 {
-                    Quaternion targetRotaion = Quaternion.LookRotation(Pointer.position - transform.position);
+                    Quaternion targetRotation = Quaternion.LookRotation(Pointer.position - transform.position);
                     // In FixedUpdate Time.deltaTime is the fixed step, so with a step of 0.02 and
                     // turnPerformance 5 the craft turns 10% of the remaining angle per step.
-                    transform.rotation = Quaternion.Slerp(transform.rotation, targetRotaion, Time.deltaTime * turnPerformance);
+                    transform.rotation = Quaternion.Slerp(transform.rotation, targetRotation, Time.deltaTime * turnPerformance);
                     if (Vector3.Distance(transform.position, Pointer.position) < 1)
                     {
                         // Pushes the pointer one unit further on when the craft gets within 1
@@ -289,9 +289,9 @@ public class Player : MonoBehaviour
             // This runs for every non-checkpoint trigger in any state. Disabling all player
             // colliders afterwards stops further triggers.
             SingletonMonoBehaviour<GameController>.Instance.OnTrigger(other);
-            foreach (Collider i in SingletonMonoBehaviour<GameController>.Instance.PlayerCollider)
+            foreach (Collider playerCollider in SingletonMonoBehaviour<GameController>.Instance.PlayerCollider)
             {
-                i.enabled = false;
+                playerCollider.enabled = false;
             }
         }
     }

@@ -71,8 +71,8 @@ public class SaveData
         {
             // A missing key reads as 1, so a fresh install counts as a first play until something
             // stores false.
-            int num = UnityEngine.PlayerPrefs.GetInt(PrefKey.IsFirstPlay.ToString(), 1);
-            if (num == 0)
+            int savedFlag = UnityEngine.PlayerPrefs.GetInt(PrefKey.IsFirstPlay.ToString(), 1);
+            if (savedFlag == 0)
             {
                 isFirstPlay = false;
             }
@@ -374,8 +374,8 @@ public class SaveData
         get
         {
             // Defaults to on when nothing is saved.
-            int num = UnityEngine.PlayerPrefs.GetInt(PrefKey.IsSupportLine.ToString(), 1);
-            if (num == 0)
+            int savedFlag = UnityEngine.PlayerPrefs.GetInt(PrefKey.IsSupportLine.ToString(), 1);
+            if (savedFlag == 0)
             {
                 isSupportLine = false;
             }
@@ -743,7 +743,7 @@ public class SaveData
             if (clearNum == null)
             {
                 // Comma-separated count per stage. A saved string with fewer than stageCount
-                // fields makes num[i] throw.
+                // fields makes counts[i] throw.
                 string savedata = UnityEngine.PlayerPrefs.GetString(PrefKey.ClearNum.ToString());
                 clearNum = new List<int>();
                 for (int i = 0; i < stageCount; ++i)
@@ -754,8 +754,8 @@ public class SaveData
                     }
                     else
                     {
-                        string[] num = savedata.Split(',');
-                        clearNum.Add(int.Parse(num[i]));
+                        string[] counts = savedata.Split(',');
+                        clearNum.Add(int.Parse(counts[i]));
                     }
                 }
             }
@@ -805,8 +805,8 @@ public class SaveData
                     }
                     else
                     {
-                        string[] num = savedata.Split(',');
-                        playNum.Add(int.Parse(num[i]));
+                        string[] counts = savedata.Split(',');
+                        playNum.Add(int.Parse(counts[i]));
                     }
                 }
             }
@@ -882,8 +882,8 @@ public class SaveData
     {
         get
         {
-            int num = UnityEngine.PlayerPrefs.GetInt(PrefKey.IsBGM.ToString(), 1);
-            if (num == 0)
+            int savedFlag = UnityEngine.PlayerPrefs.GetInt(PrefKey.IsBGM.ToString(), 1);
+            if (savedFlag == 0)
             {
                 isBGM = false;
             }
@@ -909,8 +909,8 @@ public class SaveData
     {
         get
         {
-            int num = UnityEngine.PlayerPrefs.GetInt(PrefKey.IsSE.ToString(), 1);
-            if (num == 0)
+            int savedFlag = UnityEngine.PlayerPrefs.GetInt(PrefKey.IsSE.ToString(), 1);
+            if (savedFlag == 0)
             {
                 isSE = false;
             }
@@ -937,8 +937,8 @@ public class SaveData
         get
         {
             // Unlike the other flags, this one defaults to false.
-            int num = UnityEngine.PlayerPrefs.GetInt(PrefKey.IsSoldOut.ToString(), 0);
-            if (num == 0)
+            int savedFlag = UnityEngine.PlayerPrefs.GetInt(PrefKey.IsSoldOut.ToString(), 0);
+            if (savedFlag == 0)
             {
                 isSoldOut = false;
             }

@@ -728,12 +728,12 @@ public class SelectHandController : MonoBehaviour, IButtonInvokable
     {
         // Only the selected stage's play and clear counts are reset to 0, and each list is
         // assigned back through its property before saving.
-        List<int> save = AppData.Instance.SaveData.PlayNum;
-        save[stageNum - 1] = 0;
-        AppData.Instance.SaveData.PlayNum = save;
-        save = AppData.Instance.SaveData.ClearNum;
-        save[stageNum - 1] = 0;
-        AppData.Instance.SaveData.ClearNum = save;
+        List<int> counts = AppData.Instance.SaveData.PlayNum;
+        counts[stageNum - 1] = 0;
+        AppData.Instance.SaveData.PlayNum = counts;
+        counts = AppData.Instance.SaveData.ClearNum;
+        counts[stageNum - 1] = 0;
+        AppData.Instance.SaveData.ClearNum = counts;
         PlayerPrefs.Save();
         SetStageInfo();
         ResetPanel.SetActive(false);

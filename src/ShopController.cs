@@ -112,11 +112,11 @@ public class ShopController : MonoBehaviour, IButtonInvokable
 
 			// Sold out means every model's speed level and then every turn level equals its
 			// LevelDatas row count; the first mismatch stops the scan.
-			foreach( int money in AppData.Instance.SaveData.SpeedLevel )
+			foreach( int level in AppData.Instance.SaveData.SpeedLevel )
 			{
 				// productNum walks alongside the foreach, so SpeedLevel must not hold more entries
 				// than LevelDatas.
-				if( money != AppData.Instance.LevelDatas[productNum].Count )
+				if( level != AppData.Instance.LevelDatas[productNum].Count )
 				{
 					isCheck = false;
 					isSoldOut = false;
@@ -130,9 +130,9 @@ public class ShopController : MonoBehaviour, IButtonInvokable
 			if( isCheck == true )
 			{
 				productNum = 0;
-				foreach( int money in AppData.Instance.SaveData.TurnLevel )
+				foreach( int level in AppData.Instance.SaveData.TurnLevel )
 				{
-					if( money != AppData.Instance.LevelDatas[productNum].Count )
+					if( level != AppData.Instance.LevelDatas[productNum].Count )
 					{
 						isSoldOut = false;
 						break;
@@ -319,10 +319,10 @@ public class ShopController : MonoBehaviour, IButtonInvokable
 				AppData.Instance.SaveData.Money -= cost;
 
 				//NewModel機能
-				List<bool> InfoData = AppData.Instance.SaveData.NewModelInfo;
+				List<bool> newModelInfo = AppData.Instance.SaveData.NewModelInfo;
 				// Flags the model as newly bought for the NewModel display.
-				InfoData[productIndex] = true;
-				AppData.Instance.SaveData.NewModelInfo = InfoData;
+				newModelInfo[productIndex] = true;
+				AppData.Instance.SaveData.NewModelInfo = newModelInfo;
 
 				//保存
 				PlayerPrefs.Save();
@@ -367,17 +367,17 @@ public class ShopController : MonoBehaviour, IButtonInvokable
 				MenuInfo.Instance.UpdataText();
 
 				//　スピードを1上げる
-				List<int> speedConPyData = AppData.Instance.SaveData.SpeedLevel;
+				List<int> speedLevel = AppData.Instance.SaveData.SpeedLevel;
 				// Increments the element of the list taken above, then writes the same list back.
 				AppData.Instance.SaveData.SpeedLevel[ productIndex ]++;
-				AppData.Instance.SaveData.SpeedLevel = speedConPyData;
+				AppData.Instance.SaveData.SpeedLevel = speedLevel;
 
-				List<List<float>> basicAbilityConpyData = AppData.Instance.SaveData.MachineAbility;
+				List<List<float>> machineAbility = AppData.Instance.SaveData.MachineAbility;
 
-				// MachineAbility slot 0 takes the Speed value of the new level's row.
-				basicAbilityConpyData[ productIndex ][ 0 ] = AppData.Instance.LevelDatas[ productIndex ][ AppData.Instance.SaveData.SpeedLevel[ productIndex ] - 1 ].Speed;
+				// MachineAbility's Speed slot takes the Speed value of the new level's row.
+				machineAbility[ productIndex ][ (int)MenuInfo.StatusEnum.Speed ] = AppData.Instance.LevelDatas[ productIndex ][ AppData.Instance.SaveData.SpeedLevel[ productIndex ] - 1 ].Speed;
 
-				AppData.Instance.SaveData.MachineAbility = basicAbilityConpyData;
+				AppData.Instance.SaveData.MachineAbility = machineAbility;
 
 				//保存
 				PlayerPrefs.Save();
@@ -411,16 +411,16 @@ public class ShopController : MonoBehaviour, IButtonInvokable
 				MenuInfo.Instance.UpdataText();
 
 				//　ターンを1上げる
-				List<int> turnLevelpyData = AppData.Instance.SaveData.TurnLevel;
+				List<int> turnLevel = AppData.Instance.SaveData.TurnLevel;
 				AppData.Instance.SaveData.TurnLevel[ productIndex ]++;
-				AppData.Instance.SaveData.TurnLevel = turnLevelpyData;
+				AppData.Instance.SaveData.TurnLevel = turnLevel;
 
-				List<List<float>> basicAbilityConpyData = AppData.Instance.SaveData.MachineAbility;
+				List<List<float>> machineAbility = AppData.Instance.SaveData.MachineAbility;
 
-				// MachineAbility slot 1 takes the Turn value of the new level's row.
-				basicAbilityConpyData[ productIndex ][ 1 ] = AppData.Instance.LevelDatas[ productIndex ][ AppData.Instance.SaveData.TurnLevel[ productIndex ] - 1 ].Turn;
+				// MachineAbility's Turn slot takes the Turn value of the new level's row.
+				machineAbility[ productIndex ][ (int)MenuInfo.StatusEnum.Turn ] = AppData.Instance.LevelDatas[ productIndex ][ AppData.Instance.SaveData.TurnLevel[ productIndex ] - 1 ].Turn;
 
-				AppData.Instance.SaveData.MachineAbility = basicAbilityConpyData;
+				AppData.Instance.SaveData.MachineAbility = machineAbility;
 
 				//保存
 				PlayerPrefs.Save();

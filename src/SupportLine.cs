@@ -54,11 +54,11 @@ public class SupportLine : MonoBehaviour
                 break;
             case GameController.GameState.Game:
                 SingletonMonoBehaviour<GameController>.Instance.MoveTime += Time.deltaTime;
-                float dis = Quaternion.Angle(SingletonMonoBehaviour<GameController>.Instance.PointerStartRot, Player.GetComponent<Player>().Pointer.rotation);
+                float angle = Quaternion.Angle(SingletonMonoBehaviour<GameController>.Instance.PointerStartRot, Player.GetComponent<Player>().Pointer.rotation);
                 // Using MoveTime times 180 over the angle turns at 180 degrees per second, e.g. a
                 // 90 degree gap closes in 0.5 s. A zero angle gives an infinite factor, which
                 // Slerp clamps to 1.
-                SingletonMonoBehaviour<GameController>.Instance.SupportLinePointParent.rotation = Quaternion.Slerp(SingletonMonoBehaviour<GameController>.Instance.PointerStartRot, Player.GetComponent<Player>().Pointer.rotation, SingletonMonoBehaviour<GameController>.Instance.MoveTime * (180 / dis));
+                SingletonMonoBehaviour<GameController>.Instance.SupportLinePointParent.rotation = Quaternion.Slerp(SingletonMonoBehaviour<GameController>.Instance.PointerStartRot, Player.GetComponent<Player>().Pointer.rotation, SingletonMonoBehaviour<GameController>.Instance.MoveTime * (180 / angle));
                 Ray();
 
                 for (int i = 0; i < PlayerDistanceLineRenderer.Length; i++)
@@ -111,7 +111,7 @@ public class SupportLine : MonoBehaviour
 
                 lineRenderer[i].SetPosition(0, lineRenderer[i].transform.position);
                 // With no wall in range, a full-length black line is drawn.
-                lineRenderer[i].SetPosition(1, lineRenderer[i].transform.position + dir * LineDistanceValue * 1);
+                lineRenderer[i].SetPosition(1, lineRenderer[i].transform.position + dir * LineDistanceValue);
                 lineRenderer[i].startColor = Color.black;
                 lineRenderer[i].endColor = Color.black;      
             }

@@ -129,7 +129,7 @@ namespace Util
             if (isCheckLineFeed)
             {
                 // 複合
-                string concole = string.Empty;
+                string joined = string.Empty;
 
                 // csvで分けた行数分ループ
                 for (int i = 0; i < csvSplitRow.Length; i++)
@@ -137,27 +137,27 @@ namespace Util
                     // Physical lines are joined until the double quotes are balanced, so a quoted
                     // cell may span lines. For example, `a,"b` then `c"` becomes `a,"b\nc"`. An
                     // empty line has zero quotes, so it is added as an empty row.
-                    concole += csvSplitRow[i];
+                    joined += csvSplitRow[i];
 
                     // セル内の「"」が偶数かチェック
-                    if (concole.CountChar('"') % 2 == 0)
+                    if (joined.CountChar('"') % 2 == 0)
                     {
-                        csvRow.Add(concole);
-                        concole = string.Empty;
+                        csvRow.Add(joined);
+                        joined = string.Empty;
                     }
                     // 奇数だったらセル内に改行を追加
                     else
                     {
-                        concole += "\n";
+                        joined += "\n";
                     }
                 }
 
                 // のこってたら追加
-                if (!string.IsNullOrEmpty(concole))
+                if (!string.IsNullOrEmpty(joined))
                 {
                     // An unbalanced quote at the end keeps the joined text as one row, ending in
                     // "\n".
-                    csvRow.Add(concole);
+                    csvRow.Add(joined);
                 }
             }
             else
@@ -186,41 +186,41 @@ namespace Util
             if (isCheckData)
             {
                 // 複合
-                string concole = string.Empty;
+                string joined = string.Empty;
 
                 // csvで行に分けた行数分ループ
                 for (int i = 0; i < csvSplitColumn.Length; i++)
                 {
-                    concole += csvSplitColumn[i];
+                    joined += csvSplitColumn[i];
 
                     // セル内の「"」が偶数かチェック
-                    if (concole.CountChar('"') % 2 == 0)
+                    if (joined.CountChar('"') % 2 == 0)
                     {
                         // 「"」を削除
-                        if (concole.StartsWith("\"") && concole.EndsWith("\""))
+                        if (joined.StartsWith("\"") && joined.EndsWith("\""))
                         {
                             // Strips only one outer pair of quotes, and only once the cell's
                             // quotes are balanced. Then each `""` becomes `"`.
-                            concole = concole.Substring(1, concole.Length - 2);
+                            joined = joined.Substring(1, joined.Length - 2);
                         }
 
                         // セル内の「""」を「"」に変換
-                        csvColumn.Add(concole.Replace("\"\"", "\""));
-                        concole = string.Empty;
+                        csvColumn.Add(joined.Replace("\"\"", "\""));
+                        joined = string.Empty;
                     }
                     // 奇数だったらセル内にカンマを追加
                     else
                     {
-                        concole += ",";
+                        joined += ",";
                     }
                 }
 
                 // のこってたら追加
-                if (!string.IsNullOrEmpty(concole))
+                if (!string.IsNullOrEmpty(joined))
                 {
                     // A cell with an unbalanced quote is added as-is, with its quotes and a
                     // trailing comma, without unescaping.
-                    csvColumn.Add(concole);
+                    csvColumn.Add(joined);
                 }
             }
             else
