@@ -342,7 +342,7 @@ public class GameController : SingletonMonoBehaviour<GameController> , IButtonIn
 
             if (SingletonMonoBehaviour<AppData>.Instance.SaveData.IsVR)
             {
-                GetComponent<RectTransform>().sizeDelta = new Vector2(1334, 750);
+                GetComponent<RectTransform>().sizeDelta = new Vector2(MenuInfo.CanvasWidth, MenuInfo.CanvasHeight);
                 SingletonMonoBehaviour<VRController>.Instance.ControllerObject.SetActive(true);
                 SingletonMonoBehaviour<MenuInfo>.Instance.DontDestroyCanvas.transform.rotation = transform.rotation;
                 SingletonMonoBehaviour<MenuInfo>.Instance.DontDestroyCanvas.transform.position = transform.position;
@@ -387,7 +387,7 @@ public class GameController : SingletonMonoBehaviour<GameController> , IButtonIn
                     TimeText.text = string.Format("{0}:{1}", minute, second);
 
                     SupportText.text = string.Format("{0}/{1}", SingletonMonoBehaviour<AppData>.Instance.SaveData.ClearNum[stageNum], SingletonMonoBehaviour<AppData>.Instance.SaveData.PlayNum[stageNum]) +
-                        string.Format("({0}%)", (int)((float)SingletonMonoBehaviour<AppData>.Instance.SaveData.ClearNum[stageNum] / (float)SingletonMonoBehaviour<AppData>.Instance.SaveData.PlayNum[stageNum] * 100));
+                        string.Format("({0}%)", (int)((float)SingletonMonoBehaviour<AppData>.Instance.SaveData.ClearNum[stageNum] / SingletonMonoBehaviour<AppData>.Instance.SaveData.PlayNum[stageNum] * 100));
                     MoneyText.text = getMoney.ToString();
                     // Unlocking and the new-stage flag happen only on the first clear of this
                     // stage. Later clears only add to the clear count.
@@ -486,7 +486,7 @@ public class GameController : SingletonMonoBehaviour<GameController> , IButtonIn
 
                     FailedTimeText.text = string.Format("{0}:{1}", minute, second);
                     ClearRateText.text = string.Format("{0}/{1}", SingletonMonoBehaviour<AppData>.Instance.SaveData.ClearNum[stageNum], SingletonMonoBehaviour<AppData>.Instance.SaveData.PlayNum[stageNum]) +
-                        string.Format("({0}%)", (int)((float)SingletonMonoBehaviour<AppData>.Instance.SaveData.ClearNum[stageNum] / (float)SingletonMonoBehaviour<AppData>.Instance.SaveData.PlayNum[stageNum] * 100));
+                        string.Format("({0}%)", (int)((float)SingletonMonoBehaviour<AppData>.Instance.SaveData.ClearNum[stageNum] / SingletonMonoBehaviour<AppData>.Instance.SaveData.PlayNum[stageNum] * 100));
 
                     gauge.Init(null, null);
                     break;
@@ -757,16 +757,16 @@ public class GameController : SingletonMonoBehaviour<GameController> , IButtonIn
             case GameState.Replay:
                 elapsedTime += Time.deltaTime;
                 // The replay starts with the same 3-second countdown (countTime) as a live run, so
-                // the replay clock is elapsedTime minus 3. It is held at the recorded time once
-                // the run's length has passed. Example: a run of 1:05 shows "01:05 / 01:05" from
-                // second 68 on.
-                if (elapsedTime > 3 && elapsedTime - 3 <= minute * 60 + second)
+                // the replay clock is elapsedTime minus countTime. It is held at the recorded time
+                // once the run's length has passed. Example: a run of 1:05 shows "01:05 / 01:05"
+                // from second 68 on.
+                if (elapsedTime > countTime && elapsedTime - countTime <= minute * 60 + second)
                 {
-                    int minu = (int)(elapsedTime-3) / 60;
-                    int sec = (int)(elapsedTime-3) % 60;
+                    int minu = (int)(elapsedTime-countTime) / 60;
+                    int sec = (int)(elapsedTime-countTime) % 60;
                     ReplayTimeText.text = string.Format("{0}:{1} / {2}:{3}", minu.ToString("D2"), sec.ToString("D2"), minute.ToString("D2"), second.ToString("D2"));
                 }
-                else if (elapsedTime - 3 > minute * 60 + second)
+                else if (elapsedTime - countTime > minute * 60 + second)
                 {
                     ReplayTimeText.text = string.Format("{0}:{1} / {2}:{3}", minute.ToString("D2"), second.ToString("D2"), minute.ToString("D2"), second.ToString("D2"));
                 }
@@ -802,7 +802,7 @@ public class GameController : SingletonMonoBehaviour<GameController> , IButtonIn
             }
             else
             {
-                gauge.AddValue(rate * (Time.deltaTime / 1));
+                gauge.AddValue(rate * Time.deltaTime);
                 isCheckAnim = false;
             }
         }

@@ -17,11 +17,10 @@ public class MenuController : MonoBehaviour
                 RectTransform rect = MyCanvas.GetComponent<RectTransform>();
 
                 MyCanvas.renderMode = RenderMode.WorldSpace;
-                // Same scale, depth and size as MenuInfo's VR canvas constants, so both canvases
-                // line up.
-                rect.transform.localScale = new Vector3(0.1539601f, 0.1539601f, 0.1539601f);
-                rect.transform.position = new Vector3(0, 0, 200);
-                rect.sizeDelta = new Vector2(1334, 750);
+                // MenuInfo's VR canvas constants, so both canvases line up.
+                rect.transform.localScale = new Vector3(MenuInfo.CanvasScale, MenuInfo.CanvasScale, MenuInfo.CanvasScale);
+                rect.transform.position = new Vector3(0, 0, MenuInfo.CanvasPos);
+                rect.sizeDelta = new Vector2(MenuInfo.CanvasWidth, MenuInfo.CanvasHeight);
             }
             else
             {

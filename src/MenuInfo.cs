@@ -137,7 +137,7 @@ public class MenuInfo : Util.Singleton.SingletonMonoBehaviour<MenuInfo>, IButton
 
         // On a 2340x1080 screen DeviceAspect is about 2.167, so DeviceScale is about 0.821;
         // CorrectionWidth is about 1.754 and CorrectionHeight 1.44.
-        DeviceAspect = (float)Screen.width / (float)Screen.height;
+        DeviceAspect = (float)Screen.width / Screen.height;
         DeviceScale = DevelopAspect / DeviceAspect;
         CorrectionWidth = Screen.width / CanvasWidth;
         CorrectionHeight = Screen.height / CanvasHeight;

@@ -52,11 +52,11 @@ public class SceneController : SingletonMonoBehaviour<SceneController>
 
     IEnumerator WaitFade(SceneName scene)
     {
-        // Buttons are disabled before the fade starts, so no further input can fire during the 0.5
-        // s wait before the scene loads.
+        // Buttons are disabled before the fade starts, so no further input can fire during the
+        // fade before the scene loads.
         SingletonMonoBehaviour<MenuInfo>.Instance.IsButtonActive = false;
         SingletonMonoBehaviour<MenuInfo>.Instance.FadeAnimation();
-        yield return new WaitForSeconds(0.5f);
+        yield return new WaitForSeconds(MenuInfo.FadeTime);
         SceneManager.LoadScene((int)scene);
     }
 

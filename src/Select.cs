@@ -20,9 +20,9 @@ public class Select : MonoBehaviour
 	{
 		// Logs the click as an error entry.
 		Debug.LogError( "Click" );
-		// Requests StageSelect through SceneController and also loads build index 1 directly.
+		// Requests StageSelect through SceneController and also loads its build index directly.
 		SingletonMonoBehaviour<SceneController>.Instance.LoadScene( SceneController.SceneName.StageSelect );
-		SceneManager.LoadScene( 1 );
+		SceneManager.LoadScene( (int)SceneController.SceneName.StageSelect );
 
 	}
 

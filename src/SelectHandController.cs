@@ -712,10 +712,10 @@ public class SelectHandController : MonoBehaviour, IButtonInvokable
     /// </summary>
     public void SetStageInfo()
     {
-        // Both counts are converted to float, so 0 plays gives NaN or infinity instead of a
+        // The division is in float, so 0 plays gives NaN or infinity instead of a
         // divide-by-zero exception. The result is truncated, not rounded: 3 clears out of 8 plays
         // shows 37%.
-        int clear = (int)((float)AppData.Instance.SaveData.ClearNum[stageNum - 1] / (float)AppData.Instance.SaveData.PlayNum[stageNum - 1] * 100);
+        int clear = (int)((float)AppData.Instance.SaveData.ClearNum[stageNum - 1] / AppData.Instance.SaveData.PlayNum[stageNum - 1] * 100);
             // Any negative result of the cast is shown as 0%.
             if(clear < 0)
             clear = 0;
