@@ -122,7 +122,7 @@ public class SelectHandController : MonoBehaviour, IButtonInvokable
         // The Start case in OnClickButton acts only while this flag is true.
         MenuInfo.Instance.IsButtonActive = true;
         //ステージ選択中のビーム操作時の位置調整
-        MenuInfo.Instance.DontDestroyCanvas.transform.position = new Vector3(0, 0, 200);
+        MenuInfo.Instance.DontDestroyCanvas.transform.position = new Vector3(0, 0, MenuInfo.CanvasPos);
         MenuInfo.Instance.DontDestroyCanvas.transform.rotation = Quaternion.identity;
         //ステージ選択の前にフェード用のパネルを有効にする
         if(!MenuInfo.Instance.FadePanel.gameObject.activeSelf)
@@ -144,9 +144,9 @@ public class SelectHandController : MonoBehaviour, IButtonInvokable
             SelectCanvas.renderMode = RenderMode.WorldSpace;
             RectTransform rt = SelectCanvas.GetComponent<RectTransform>();
             //レンダリングの位置調整
-            rt.localScale = new Vector3(0.1539601f, 0.1539601f, 0.1539601f);
-            rt.position = new Vector3(0, 0, 200);
-            rt.sizeDelta = new Vector2(1334, 750);
+            rt.localScale = new Vector3(MenuInfo.CanvasScale, MenuInfo.CanvasScale, MenuInfo.CanvasScale);
+            rt.position = new Vector3(0, 0, MenuInfo.CanvasPos);
+            rt.sizeDelta = new Vector2(MenuInfo.CanvasWidth, MenuInfo.CanvasHeight);
         }else
         {
             VROnBackImage.color = new Color(1, 1, 1, 0.2f);
@@ -164,7 +164,7 @@ public class SelectHandController : MonoBehaviour, IButtonInvokable
         MenuInfo.Instance.ChangeVRMode();
         //セーブファイルの情報を持ってくる
         stageNum = AppData.Instance.SaveData.NowStage;
-        viewSelectNum = (int)AppData.Instance.SaveData.ViewSelect;
+        viewSelectNum = AppData.Instance.SaveData.ViewSelect;
         playerModelNum = AppData.Instance.SaveData.PlayerModel;
         //現在解放されている数を確認
         nowReleaseModelNum = MenuInfo.Instance.NowReleaseModelNum;
@@ -515,13 +515,13 @@ public class SelectHandController : MonoBehaviour, IButtonInvokable
 
             case ButtonIndex.ViewLeft:
                 SoundManager.Instance.PlaySE(SE.Button, false, 0, true);
-                // The view wraps within 1..2: pressing left on 1 gives 2.
-                if (viewSelectNum > 1)
+                // The view wraps within FPP..TPP: pressing left on FPP gives TPP.
+                if (viewSelectNum > (int)ViewType.FPP)
                 {
                     viewSelectNum--;
                 }else
                 {
-                    viewSelectNum = 2;
+                    viewSelectNum = (int)ViewType.TPP;
                 }
                 ViewText.text = string.Format("{0}", (ViewType)viewSelectNum);
                 AppData.Instance.SaveData.ViewSelect = viewSelectNum;
@@ -530,14 +530,14 @@ public class SelectHandController : MonoBehaviour, IButtonInvokable
 
             case ButtonIndex.ViewRight:
                 SoundManager.Instance.PlaySE(SE.Button, false, 0, true);
-                // The view wraps within 1..2: pressing right on 2 gives 1.
-                if (viewSelectNum < 2)
+                // The view wraps within FPP..TPP: pressing right on TPP gives FPP.
+                if (viewSelectNum < (int)ViewType.TPP)
                 {
                     viewSelectNum++;
                 }
                 else
                 {
-                    viewSelectNum = 1;
+                    viewSelectNum = (int)ViewType.FPP;
                 }
                 ViewText.text = string.Format("{0}", (ViewType)viewSelectNum);
                 AppData.Instance.SaveData.ViewSelect = viewSelectNum;
