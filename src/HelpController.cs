@@ -167,11 +167,10 @@ public class HelpController : MonoBehaviour, IButtonInvokable {
                 VRPanel.SetActive(true);
                 // TextIndex selects the TextMeshPro slot and the description list used for the
                 // page count. It must be set before StartText, which reads it at once.
-                textController.TextIndex = (int) HelpNumber.VR;
-                // textData keys 0, 1 and 2 match TextType VR, Tap and Rule, so the Rule case below
-                // uses TextType.Rule, not HelpNumber.Rule (3). A missing key throws
-                // KeyNotFoundException.
-                textController.StartText(textData[0]);
+                textController.TextIndex = (int) TextType.VR;
+                // textData is keyed by TextType, so the Rule case below uses TextType.Rule, not
+                // HelpNumber.Rule (3). A missing key throws KeyNotFoundException.
+                textController.StartText(textData[(int) TextType.VR]);
                 break;
             //Tap
             case (int) HelpNumber.Tap:
@@ -179,8 +178,8 @@ public class HelpController : MonoBehaviour, IButtonInvokable {
                 OperationPanel.SetActive(false);
                 Arrows.SetActive(true);
                 TapPanel.SetActive(true);
-                textController.TextIndex = (int) HelpNumber.Tap;
-                textController.StartText(textData[1]);
+                textController.TextIndex = (int) TextType.Tap;
+                textController.StartText(textData[(int) TextType.Tap]);
                 break;
             //Back
             case (int) HelpNumber.Back:
@@ -204,7 +203,7 @@ public class HelpController : MonoBehaviour, IButtonInvokable {
                 RulePanel.SetActive(true);
                 BackButton.SetActive(true);
                 textController.TextIndex = (int) TextType.Rule;
-                textController.StartText(textData[2]);
+                textController.StartText(textData[(int) TextType.Rule]);
                 break;
             //Oparation
             case (int) HelpNumber.Operation:

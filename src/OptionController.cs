@@ -16,7 +16,7 @@ public class OptionController : MonoBehaviour, IButtonInvokable, IButtonInvokabe
     /// <summary>
     ///     VolumeSlider
     /// </summary>
-    private const float slider = 7.2f;
+    private const float sliderScale = 7.2f;
 
     /// <summary>
     ///     リプレイ時間変更ボタンの図
@@ -164,21 +164,21 @@ public class OptionController : MonoBehaviour, IButtonInvokable, IButtonInvokabe
         // Button input is re-enabled whenever this screen starts.
         SingletonMonoBehaviour<MenuInfo>.Instance.IsButtonActive = true;
 
-        // ReplayTime values 0, 3 and 10 map to the All, Short and Long toggles. Any other saved
-        // value leaves all three toggles off.
+        // MenuInfo.ReplayTime's All, ShortTime and LongTime map to the All, Short and Long
+        // toggles. Any other saved value leaves all three toggles off.
         switch (SingletonMonoBehaviour<AppData>.Instance.SaveData.ReplayTime) {
             //全てのTime
-            case 0:
+            case (int) MenuInfo.ReplayTime.All:
                 AllImage.color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
                 AllToggle.isOn = true;
                 break;
             //短いTime
-            case 3:
+            case (int) MenuInfo.ReplayTime.ShortTime:
                 ShortImage.color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
                 ShortToggle.isOn = true;
                 break;
             //長いTime
-            case 10:
+            case (int) MenuInfo.ReplayTime.LongTime:
                 LongImage.color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
                 LongToggle.isOn = true;
                 break;
@@ -226,11 +226,11 @@ public class OptionController : MonoBehaviour, IButtonInvokable, IButtonInvokabe
 
         //スライダー修正
         if (!SingletonMonoBehaviour<AppData>.Instance.SaveData.IsVR) {
-            // slider is a multiplier from world-space x offset to slider pixels. In tap mode it is
-            // also scaled by CorrectionWidth, for example 7.2 * 0.8 = 5.76.
-            correctionSlider = slider * SingletonMonoBehaviour<MenuInfo>.Instance.CorrectionWidth;
+            // sliderScale is a multiplier from world-space x offset to slider pixels. In tap mode it
+            // is also scaled by CorrectionWidth, for example 7.2 * 0.8 = 5.76.
+            correctionSlider = sliderScale * SingletonMonoBehaviour<MenuInfo>.Instance.CorrectionWidth;
         } else {
-            correctionSlider = slider;
+            correctionSlider = sliderScale;
         }
 
         SingletonMonoBehaviour<MenuInfo>.Instance.CorrectionBoxCollider2dSize(Collider);

@@ -150,8 +150,8 @@ public class TextController : MonoBehaviour {
         TextMeshPro[TextIndex].text = textData[index];
 
         //コントローラ周期アニメーションのイベント
-        if (TextIndex == 0) {
-            // Only on the VR help (TextIndex 0), page index 5 starts the blinking material. Any
+        if (TextIndex == (int) HelpController.TextType.VR) {
+            // Only on the VR help, page index 5 starts the blinking material. Any
             // other page stops it and restores red.
             if (index == iTweenAnimNum) {
                 StartChangeColorAnimation();

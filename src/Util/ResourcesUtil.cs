@@ -13,14 +13,14 @@ namespace Util
         {
             // The returned iterator yields null every step until the request is done, then the
             // asset once. A type mismatch in the cast throws.
-            var result = Resources.LoadAsync<T>(path);
+            var request = Resources.LoadAsync<T>(path);
 
-            while (!result.isDone)
+            while (!request.isDone)
             {
                 yield return null;
             }
 
-            yield return (T)result.asset;
+            yield return (T)request.asset;
         }
 
         /// <summary>
@@ -32,10 +32,10 @@ namespace Util
         public static async Task<T> LoadAsync<T>(string path, CancellationTokenSource cancelToken)
             where T : UnityEngine.Object
         {
-            var result = Resources.LoadAsync<T>(path);
+            var request = Resources.LoadAsync<T>(path);
             // Cancelling only stops this wait. The load request itself keeps running.
-            await TaskUtil.DelayUntil(() => result.isDone, cancelToken);
-            return (T)result.asset;
+            await TaskUtil.DelayUntil(() => request.isDone, cancelToken);
+            return (T)request.asset;
         }
     }
 }
