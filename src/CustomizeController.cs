@@ -9,7 +9,7 @@ using Util.Singleton;
 /// <summary>
 /// 機体カスタマイズのコントローラ
 /// </summary>
-public class CustomizeController : MonoBehaviour,IButtonInvokable,IButtonInvokabelDown
+public class CustomizeController : MonoBehaviour,IButtonInvokable,IButtonInvokableDown
 {
     /// <summary>
     /// 機体のステータス数値

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// <summary>
 ///     オプションコントローラ
 /// </summary>
-public class OptionController : MonoBehaviour, IButtonInvokable, IButtonInvokabelDown {
+public class OptionController : MonoBehaviour, IButtonInvokable, IButtonInvokableDown {
     /// <summary>
     ///     Y角度
     /// </summary>

@@ -68,7 +68,7 @@ public class VRController : SingletonMonoBehaviour<VRController>
     }
     public GameState GameStatus { get; set; }
     public readonly List<IButtonInvokable> UpProcesses = new List<IButtonInvokable>(); //レイキャストが当たった対象のボタン押下時の処理
-    public readonly List<IButtonInvokabelDown> DownProcesses = new List<IButtonInvokabelDown>(); //レイキャストが当たった対象のボタン押下時の処理
+    public readonly List<IButtonInvokableDown> DownProcesses = new List<IButtonInvokableDown>(); //レイキャストが当たった対象のボタン押下時の処理
     public readonly List<IButtonInvokable3D> Processes3D = new List<IButtonInvokable3D>(); //レイキャストが当たった対象のボタン押下時の処理
     public Text CheckText;
     private Ray cameraRay = new Ray();
@@ -137,7 +137,7 @@ public class VRController : SingletonMonoBehaviour<VRController>
                     LayerMask.GetMask(GameController.Layer.UI.ToString()));
                 break;
             }
-            foreach (IButtonInvokabelDown process in DownProcesses)
+            foreach (IButtonInvokableDown process in DownProcesses)
             {
                 process.HitInvokeDown(hit);
             }

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// VRのレイが2Dのボタンに当たってトリガーを押した時の処理
 /// </summary>
-public interface IButtonInvokabelDown
+public interface IButtonInvokableDown
 {
     void HitInvokeDown(RaycastHit2D hit);
 }
