@@ -235,11 +235,11 @@ public class GameController : SingletonMonoBehaviour<GameController> , IButtonIn
             StartBackPanel.SetActive(true);
             // The back panels are sized well beyond the screen so a world-space canvas still
             // covers the view when the head turns.
-            StartBackPanel.GetComponent<RectTransform>().sizeDelta = new Vector2(Screen.width * 5, Screen.height * 5);
+            StartBackPanel.GetComponent<RectTransform>().sizeDelta = new Vector2(Screen.width * panelSize, Screen.height * panelSize);
             StartPanel.GetComponent<Image>().color = new Color(StartPanel.GetComponent<Image>().color.r, StartPanel.GetComponent<Image>().color.g, StartPanel.GetComponent<Image>().color.b, 0);
 
             PauseBackPanel.SetActive(true);
-            PauseBackPanel.GetComponent<RectTransform>().sizeDelta = new Vector2(Screen.width * 5, Screen.height * 5);
+            PauseBackPanel.GetComponent<RectTransform>().sizeDelta = new Vector2(Screen.width * panelSize, Screen.height * panelSize);
 
             Vector2 screenCenter = RectTransformUtility.WorldToScreenPoint(camera, transform.position);
             Vector3 worldPoint = Vector3.zero;
@@ -291,7 +291,7 @@ public class GameController : SingletonMonoBehaviour<GameController> , IButtonIn
     private void FadeOut()
     {
         iTween.ValueTo(
-       this.gameObject, iTween.Hash("from", 1, "to", 0, "time", 0.5f, "onUpdate", "FadeUpdate", "oncomplete", "PanelOff", "oncompletetarget", this.gameObject));
+       this.gameObject, iTween.Hash("from", 1, "to", 0, "time", MenuInfo.FadeTime, "onUpdate", "FadeUpdate", "oncomplete", "PanelOff", "oncompletetarget", this.gameObject));
     }
 
     private void PanelOff()
@@ -528,7 +528,7 @@ public class GameController : SingletonMonoBehaviour<GameController> , IButtonIn
             }
             FadePanel.enabled = true;
             iTween.ValueTo(
-           this.gameObject, iTween.Hash("from", 0, "to", 1, "time", 0.5f, "onUpdate", "FadeUpdate"));
+           this.gameObject, iTween.Hash("from", 0, "to", 1, "time", MenuInfo.FadeTime, "onUpdate", "FadeUpdate"));
 
             SingletonMonoBehaviour<SceneController>.Instance.LoadScene(SceneController.SceneName.StageSelect);
             SingletonMonoBehaviour<VRController>.Instance.GameStatus = VRController.GameState.Select;
@@ -547,7 +547,7 @@ public class GameController : SingletonMonoBehaviour<GameController> , IButtonIn
 
     private IEnumerator FadeCoroutine()
     {
-        yield return new WaitForSeconds(0.5f);
+        yield return new WaitForSeconds(MenuInfo.FadeTime);
 
         PlayerScript.ParticleSmoke.Stop();
         PlayerScript.ParticleSmoke.gameObject.SetActive(false);
@@ -602,7 +602,7 @@ public class GameController : SingletonMonoBehaviour<GameController> , IButtonIn
     {
         FadePanel.enabled = true;
         iTween.ValueTo(
-        this.gameObject, iTween.Hash("from", 0, "to", 1, "time", 0.5f, "onUpdate", "FadeUpdate", "oncomplete", "FadeOut", "oncompletetarget", this.gameObject));
+        this.gameObject, iTween.Hash("from", 0, "to", 1, "time", MenuInfo.FadeTime, "onUpdate", "FadeUpdate", "oncomplete", "FadeOut", "oncompletetarget", this.gameObject));
         StartCoroutine(FadeCoroutine());
     }
 
@@ -617,7 +617,7 @@ public class GameController : SingletonMonoBehaviour<GameController> , IButtonIn
             }
             FadePanel.enabled = true;
             iTween.ValueTo(
-           this.gameObject, iTween.Hash("from", 0, "to", 1, "time", 0.5f, "onUpdate", "FadeUpdate"));
+           this.gameObject, iTween.Hash("from", 0, "to", 1, "time", MenuInfo.FadeTime, "onUpdate", "FadeUpdate"));
             // The current gyro attitude is kept as the reference angle for the scene that loads
             // next.
             GameAngleRot = Input.gyro.attitude;
@@ -1121,7 +1121,7 @@ public class GameController : SingletonMonoBehaviour<GameController> , IButtonIn
 
             FadePanel.enabled = true;
             iTween.ValueTo(
-           this.gameObject, iTween.Hash("from", 0, "to", 1, "time", 0.5f, "onUpdate", "FadeUpdate"));
+           this.gameObject, iTween.Hash("from", 0, "to", 1, "time", MenuInfo.FadeTime, "onUpdate", "FadeUpdate"));
             GameAngleRot = Input.gyro.attitude;
             // The stage number moves forward and is saved before the scene reload, so the new
             // scene reads the next stage on Initialize. The last stage is played again.
